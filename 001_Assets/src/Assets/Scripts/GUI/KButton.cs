@@ -1,0 +1,200 @@
+using System;
+using UnityEngine;
+using TouchScript.Gestures;
+
+public class KButton : KGUI
+{
+	public static AudioClip ClickDefaultSfx = null;
+
+	public class States
+	{
+		static public readonly States Normal = new States("Normal");
+		static public readonly States Pressed = new States("Pressed");
+		static public readonly States Disabled = new States("Disabled");
+
+		public string Value { get; private set; }
+
+		protected States(string value)
+		{
+			Value = value;
+		}
+
+		public override string ToString()
+		{
+			return Value;
+		}
+	}
+	
+	public event EventHandler OnPressed;
+
+	protected BoxCollider2D collider;
+
+	public TextLabel.HorizontalAlignment TextHorizontalAnchor;
+	public TextLabel.VerticalAlignment TextVerticalAnchor;
+	public float TextOffsetX = 0;
+	private KText _label;
+	private PressGesture _pressGesture;
+	private ReleaseGesture _releaseGesture;
+	private TapGesture _tapGesture;
+	protected States _state = States.Normal;
+	public string FontPath = string.Empty;
+	public int FontSize = 36;
+	private string _text = string.Empty;
+	public Color TextColor = new Color(1, 1, 1, 1);
+	public AudioClip ClickSfx;
+	public AudioClip InactiveClickSfx;
+	public float ScaleFactor = 0.92f;
+	public float TransparencyFactor = 0.6f;
+	public float TextOffsetY = 5f;
+
+	public override int SortingOrder {
+		get {
+			return base.SortingOrder;
+		}
+		set {
+			base.SortingOrder = value;
+			if (Label != null) {
+				Label.SortingOrder = value;
+			}
+		}
+	}
+
+	public override int Layer {
+		get {
+			return base.Layer;
+		}
+		set {
+			base.Layer = value;
+			if (Label != null) {
+				Label.Layer = value;
+			}
+		}
+	}
+
+	public virtual States State {
+		get {
+			return _state;
+		}
+		set {
+			_state = value;
+			if (_state == States.Disabled) {
+				Color = new Color(1, 1, 1, TransparencyFactor);
+				if (Label != null) {
+					Label.Color = new Color(Label.Color.r, Label.Color.g, Label.Color.b, TransparencyFactor);
+				}
+			}
+			else {
+				Color = new Color(1, 1, 1, 1);
+				if (Label != null) {
+					Label.Color = new Color(Label.Color.r, Label.Color.g, Label.Color.b, 1);
+				}
+			}
+		}
+	}
+
+	public virtual string Text {
+		get {
+			return Label == null ? _text : Label.Text;
+		}
+
+		set {
+			_text = value;
+			if (Label != null) {
+				Label.Text = _text;
+			}
+		}
+	}
+
+	public KText Label {
+		get {
+			return _label;
+		}
+		protected set {
+			_label = value;
+		}
+	}
+
+	protected virtual void Awake()
+	{
+		InactiveClickSfx = SoundManager.Instance.GetClip("Audio/SFX/ui_can_not_select");
+	}
+
+    public override void Load()
+    {
+		if (FontPath != string.Empty) {
+			_label = new GameObject("Label").AddComponent<KText>();
+			_label.Layer = Layer;
+			_label.transform.parent = gameObject.transform;
+			_label.SortingOrder = SortingOrder;
+			_label.transform.localPosition = new Vector3(TextOffsetX, TextOffsetY, -2);
+			_label.FontPath = FontPath;
+			_label.FontSize = FontSize;
+			_label.Text = _text;
+			_label.Color = TextColor;
+			_label.HorizontalAlignment = TextHorizontalAnchor;
+			_label.VerticalAlignment = TextVerticalAnchor;
+			_label.Load();
+		}
+		
+		_pressGesture = gameObject.AddComponent<PressGesture>();
+		_releaseGesture = gameObject.AddComponent<ReleaseGesture>();
+		_tapGesture = gameObject.AddComponent<TapGesture>();
+
+		collider = gameObject.AddComponent<BoxCollider2D>();
+		collider.size = Vector3.Max(collider.size, Help.TouchAreaMinSize);
+		_pressGesture.StateChanged += (object sender, GestureStateChangeEventArgs args) => 
+		{
+			if (args.State == Gesture.GestureState.Ended) {
+				if (State != States.Disabled) {
+					OnPress();
+				}
+				else if (InactiveClickSfx != null) {
+					OnInactivePress();
+					SoundManager.Instance.PlaySfx(InactiveClickSfx);
+				}
+			}
+		};
+
+		_releaseGesture.StateChanged += (object sender, GestureStateChangeEventArgs args) => 
+		{
+			if (args.State == Gesture.GestureState.Ended) {
+				if (State != States.Disabled) {
+					OnUnpress();
+				}
+			}
+		};
+		
+		_tapGesture.StateChanged += (object sender, GestureStateChangeEventArgs args) => 
+		{
+			if (args.State == Gesture.GestureState.Ended) {
+				if (OnPressed != null && State != States.Disabled) {
+					InvokePress();
+				}
+			}
+		};
+
+		base.Load();
+	}
+
+	public virtual void InvokePress()
+	{
+		if (OnPressed != null) {
+		    OnPressed(this, EventArgs.Empty);
+	    }
+	}
+
+	protected virtual void OnPress()
+	{
+		State = States.Pressed;
+	}
+	
+	protected virtual void OnInactivePress()
+	{
+	}
+
+	protected virtual void OnUnpress()
+	{
+		State = States.Normal;
+		SoundManager.Instance.PlaySfx(ClickSfx != null ? ClickSfx : ClickDefaultSfx);
+	}
+}

@@ -1,0 +1,38 @@
+using System;
+using UnityEngine;
+using TouchScript.Gestures;
+
+public class KFullwidthButton : KSimpleButton
+{
+	public bool IsManualFlip = false;
+
+	public override void Load()
+	{
+		base.Load();
+		OnPressed += (object sender, EventArgs e) => 
+		{
+			if (!IsManualFlip) {
+				Animations.HorizontalFlip(this);
+			}
+		};
+	}
+
+	public override Color Color {
+		get {
+			if (!_isLoaded) {
+				Load();
+			}
+			return _sprite.Color;
+		}
+		set {
+			if (!_isLoaded) {
+				Load();
+			}
+			_sprite.Color = value;
+			if (Label != null) {
+				Label.Color = new Color(Label.Color.r, Label.Color.g, Label.Color.b, value.a);
+			}
+		}
+	}
+
+}

@@ -1,0 +1,9 @@
+namespace Hive.Cms.Api {
+	public enum ApiResultCode {
+		Ok,
+		FailedToLoad,
+		FailedToParse,
+		UnexpectedResponse,
+		UnknownError
+	}
+}

@@ -1,0 +1,6 @@
+namespace Hive.Cms.Api.Web {
+	partial class ServicesDataRequest : ApiRequest, IServicesDataRequest {
+		public ServicesDataRequest(string url) {
+		}
+	}
+}

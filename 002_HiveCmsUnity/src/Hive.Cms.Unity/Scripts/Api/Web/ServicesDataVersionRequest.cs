@@ -1,0 +1,6 @@
+namespace Hive.Cms.Api.Web {
+	partial class ServicesDataVersionRequest : ApiRequest, IServicesDataVersionRequest {
+		public ServicesDataVersionRequest(string endpoint) {
+		}
+	}
+}

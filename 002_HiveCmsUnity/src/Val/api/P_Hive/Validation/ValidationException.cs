@@ -1,0 +1,11 @@
+using System;
+
+namespace Hive.Validation
+{
+    public class ValidationException : Exception
+    {
+        public ValidationException() : base()
+        {
+        }
+    }
+}
