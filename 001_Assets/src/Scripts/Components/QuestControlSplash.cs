@@ -2,6 +2,7 @@ using System;
 using Alpha;
 using UnityEngine;
 using UnityEngine.Analytics;
+using Action = System.Action;
 
 public class QuestControlSplash : KGUI
 {

@@ -462,7 +462,7 @@ public class SubscriptionDialog : BaseAnimationDialog
             trialText.transform.localPosition = new Vector3(0, buyButton.Label.Size.y * 0.5f + 7f, -2);
 
             buyButton.Label.transform.localPosition = new Vector3(0, trialText.Size.y * -0.5f - 1f, -2);
-            buyButton.IndicatorOffset = buyButton.Label.transform.localPosition.Translate(0, -10f);
+            buyButton.IndicatorOffset = buyButton.Label.transform.localPosition.Translate(0, -10f, 0);
         }
 
         return buyButton;

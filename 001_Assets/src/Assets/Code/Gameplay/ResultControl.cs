@@ -5,6 +5,7 @@ using UnityEngine;
 using Alpha;
 using UnityPlatform;
 using Hive.GameCenter;
+using Action = System.Action;
 
 public class ResultControl : KGUI, IGameState, IBackCatcher
 {    

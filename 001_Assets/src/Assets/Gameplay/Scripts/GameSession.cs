@@ -410,4 +410,5 @@ public class Target
     public string   Name;
     public string   KeyName;
     public string   SfxPath = string.Empty;
+    public enum StaticIds { Security = 2001, RedZone = 2002 }
 }

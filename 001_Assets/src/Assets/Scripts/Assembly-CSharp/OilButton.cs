@@ -99,7 +99,7 @@ public class OilButton : KSpriteButton {
       return;
     if (_hintLifetime <= 0) {
       _hintLifetime = float.MinValue;
-      _hint.Destroy ();
+      _hint.Destroy (null);
       _hint = null;
       return;
     }

@@ -24,7 +24,7 @@ public class KComboButton : KIconButton
 		set {
 			base.State = value;
 			if (_isLoaded && State == States.Pressed) {
-				Animations.XBounce(this);
+				Animations.XBounce(this, 0.3f);
 			}
 		}
 	}

@@ -7,6 +7,7 @@ using Hive.InAppPurchases;
 using TouchScript.Gestures;
 using UnityEngine;
 using UnityEngine.Analytics;
+using Action = System.Action;
 
 public class Gameplay : TransformObject, IBackCatcher
 {
@@ -237,13 +238,13 @@ public class Gameplay : TransformObject, IBackCatcher
                 case GameSession.States.Question:
                     _loading = new GameObject("Question").AddComponent<QuestionControl>();
                     _loading.transform.parent = transform;
-                    _loading.LoadState(GameSession.Current);
+                    ((IGameState)_loading).LoadState(GameSession.Current);
                     break;
 
                 case GameSession.States.Report:
                     _loading = new GameObject("Report").AddComponent<ReportControl>();
                     _loading.transform.parent = transform;
-                    _loading.LoadState(GameSession.Current);
+                    ((IGameState)_loading).LoadState(GameSession.Current);
                     break;
 
                 case GameSession.States.Result:
@@ -251,7 +252,7 @@ public class Gameplay : TransformObject, IBackCatcher
                     DestroyAdsPlane();
                     _loading = new GameObject("ResultControl").AddComponent<ResultControl>();
                     _loading.transform.parent = transform;
-                    _loading.LoadState(GameSession.Current);
+                    ((IGameState)_loading).LoadState(GameSession.Current);
                     break;
 
                 case GameSession.States.Passion:
@@ -432,7 +433,7 @@ public class Gameplay : TransformObject, IBackCatcher
                         res =>
                         {
                             OnSubscriptionUpdate(null);
-                        }, showVouncherButton: false));
+                        }));
             };
 
         Animations.FadeIn(_vipButton, 1, 1.2f);
@@ -621,7 +622,7 @@ public class Gameplay : TransformObject, IBackCatcher
                 case Disaster.Types.Cataclysm:
                     if (GameSession.Current.Disasters.Cataclysm.SubType == Disaster.SubTypes.Random)
                         GameSession.Current.Disasters.Cataclysm.SubType =
-                            Help.Random.NextDouble() > 0.5 ? Disaster.SubTypes.Plague : Disaster.SubTypes.Radiation;
+                            Help.Random.NextDouble() > 0.5 ? Disaster.SubTypes.Plague : Disaster.SubTypes.Casuality;
 
                     GameplayHelper.ShowCataclysmDialog();
                     AchievementProgress.IncreaseBy("Armageddon", 1);
@@ -999,7 +1000,7 @@ public class Gameplay : TransformObject, IBackCatcher
 
         if (GameSession.Current.Disasters.War.IsActive && GameSession.Current.Factions.Military.Reputation <= 0)
         {
-            SceneController.Instance.DialogsPool.ShowDialog(Dialogs.WarDefeatDialog());
+            SceneController.Instance.DialogsPool.ShowDialog(Dialogs.WarDefeatDialog(null));
             SceneController.Instance.DialogsPool.ShowDialog(Dialogs.RevolutionDialog(true, RevolutionReason.WarLost));
 
             Player.Instance.WarsDefeated++;

@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Alpha;
+using Action = System.Action;
 
 public class SceneTranslatorManager : MonoBehaviour
 {

@@ -2,6 +2,7 @@ using System;
 using Alpha;
 using UnityEngine;
 using TouchScript.Gestures;
+using Action = System.Action;
 
 public class AudienceFactions : KGUI, IGameState
 {
@@ -229,7 +230,7 @@ public class AudienceFactions : KGUI, IGameState
         {
             if (i == 0)
                 Animations.VerticalFlipIn(_items[i],
-                    onComplete: () => 
+                    callBack: () => 
                     {
                         Alpha.SceneController.Instance.TouchEnabled = true;
                     }
@@ -277,7 +278,7 @@ public class AudienceFactions : KGUI, IGameState
         {
             if (_items[i] != target)
             {
-                Animations.VerticalFlipOut(_items[i], sfx: SoundManager.Instance.GetClip(Audio.FlipSfx));
+                Animations.VerticalFlipOut(_items[i], sound: SoundManager.Instance.GetClip(Audio.FlipSfx));
             }
         }
 
@@ -325,7 +326,7 @@ public class AudienceFactions : KGUI, IGameState
         {
             if (i != selected)
             {
-                Animations.VerticalFlipOut(_items[i], sfx: sfx);
+                Animations.VerticalFlipOut(_items[i], sound: sfx);
             }
         }
 

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using Alpha;
+using Action = System.Action;
 
 public class Dialog : KGUI, IBackCatcher
 {
@@ -13,6 +14,10 @@ public class Dialog : KGUI, IBackCatcher
     #region CONSTANTS
     public const int LAYER = 8;
     public const int ORDER = 1;
+    public const int Sort = ORDER;
+    public const string ATLAS = "Atlases/Gameplay/Gameplay";
+    public const string W_OPEN = "Audio/SFX/window_open";
+    public const string W_CLOSE = "Audio/SFX/window_close";
 
     public const int TOP_BOTTOM_MARGIN = 20;
     public const int LEFT_RIGHT_MARGIN = 16;

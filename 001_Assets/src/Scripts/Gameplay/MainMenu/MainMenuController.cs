@@ -3,6 +3,7 @@ using UnityEngine;
 using Alpha;
 
 using Hive;
+using Action = System.Action;
 
 public class MainMenuController : KGUI, IBackCatcher
 {

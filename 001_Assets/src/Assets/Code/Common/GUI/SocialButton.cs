@@ -39,7 +39,7 @@ public class SocialButton : KSimpleButton
                 _cps = new Hive.LLSdk.ManualCrossPromoSuppressionStrategy(true);
                 Hive.LLSdk.AdvertisingManager.Instance.SuppressCrossPromo(_cps);
                 
-                _waitingIndicator = UIWaitingIndicator.Create();
+                _waitingIndicator = UIWaitingIndicator.Create(null);
                 _waitingIndicator.transform.parent = transform;                
                 _waitingIndicator.transform.localPosition = new Vector3(0, -20, -0.1f);
                 _waitingIndicator.LayerId = Layer;

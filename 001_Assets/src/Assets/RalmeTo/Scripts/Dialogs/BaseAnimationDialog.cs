@@ -5,7 +5,7 @@ using UnityEngine;
 
 public class BaseAnimationDialog : Dialog
 {
-    protected KSprite _back;
+    protected KSlicedSprite _back;
     protected StackPanel _panel;
     protected Dictionary<IActionTarget, bool> _targets;
 

@@ -5,6 +5,7 @@ using Alpha;
 using System.IO;
 using UnityEngine;
 using UnityEngine.Analytics;
+using Action = System.Action;
 
 /// <summary>Диалоговое окно, отображающее предложения магазина микроплатежей.</summary>
 public class BlackMarketDialog : Dialog

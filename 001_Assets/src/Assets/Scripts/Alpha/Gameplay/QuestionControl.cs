@@ -6,6 +6,7 @@ using Alpha;
 using Hive.GameCenter;
 using TouchScript.Gestures;
 using UnityEngine;
+using Action = System.Action;
 
 /// <summary>
 /// Control that shows 2 button with a question above them.

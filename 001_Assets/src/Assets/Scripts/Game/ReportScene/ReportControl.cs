@@ -206,7 +206,7 @@ public class ReportControl : KGUI, IGameState
     {
       //PLAGUE
       if (GameSession.Current.Disasters.Cataclysm.IsActive 
-          && GameSession.Current.Disasters.Cataclysm.SubType == CataclysmType.Plague 
+          && GameSession.Current.Disasters.Cataclysm.SubType == Disaster.SubTypes.Plague 
           && GameSession.Current.Disasters.Cataclysm.TurnsLeft < 5)
       {
         for (var i = 0; i < 3; i++)
@@ -289,7 +289,7 @@ public class ReportControl : KGUI, IGameState
     {
 //      PLAGUE
       if (GameSession.Current.Disasters.Cataclysm.IsActive 
-          && GameSession.Current.Disasters.Cataclysm.SubType == CataclysmType.Plague 
+          && GameSession.Current.Disasters.Cataclysm.SubType == Disaster.SubTypes.Plague 
           && GameSession.Current.Disasters.Cataclysm.TurnsLeft < 5)
       {
         var b = new Answer { Reputation = _plagueRep };
@@ -363,7 +363,7 @@ public class ReportControl : KGUI, IGameState
     if (--GameSession.Current.RateItDelay <= 0 && goldFactions >= 2)
     {
       GameSession.Current.RateItDelay = 10;
-      RateDialog.Show();
+      SceneController.Instance.DialogsPool.ShowDialog(RateItDialog.Show());
     }
   }
 

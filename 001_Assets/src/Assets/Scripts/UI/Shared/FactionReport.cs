@@ -4,6 +4,7 @@ using TouchScript.Gestures;
 using System.Collections.Generic;
 using UnityEngine;
 using Hive;
+using Action = System.Action;
 
 public class FactionReport : KSlicedSprite
 {

@@ -24,7 +24,7 @@ public class FriendControl : KSprite
         _avatar = new GameObject("Avatar").AddComponent<SpriteRenderer>();
         _avatar.transform.parent = transform;
         _avatar.transform.localPosition = new Vector3(Size.x * -0.5f - 9f, 17f, -1f);
-        _avatar.sprite = Sprite.Create(avatar,
+        _avatar.sprite = UnityEngine.Sprite.Create(avatar,
                                        new Rect(0, 0, avatar.width, avatar.height), 
                                        new Vector2(0.5f, 0.5f), 
                                        1, 

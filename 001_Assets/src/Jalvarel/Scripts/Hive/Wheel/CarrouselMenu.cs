@@ -5,6 +5,7 @@ using UnityEngine;
 using Alpha;
 using TouchScript.Gestures;
 using TouchScript.Gestures.Simple;
+using Action = System.Action;
 
 public class CarrouselMenu : KGUI
 {

@@ -21,7 +21,7 @@ namespace Hive.Cms.Api.Test {
 		}
 
 		public override IEnumerator Send() {
-			var asset = Resources.Load<TextAsset>("hive-cms-remote");
+			var asset = UnityEngine.Resources.Load<TextAsset>("hive-cms-remote");
 			if (asset == null) {
 				Debug.LogError("Failed to load resource hive-cms-remote.json");
 				ResultCode = ApiResultCode.FailedToLoad;

@@ -9,6 +9,7 @@ namespace Hive.Cms.Api.Web {
 		internal HiveCmsClient(string applicationId, string applicationKey) {
 			_applicationId = applicationId;
 			_applicationKey = applicationKey;
+			_endpoint = HiveCmsConfig.Endpoint;
 
 			if (string.IsNullOrEmpty(_applicationId)) {
 				throw new InvalidOperationException("ApplicationId is not specified");
@@ -28,11 +29,11 @@ namespace Hive.Cms.Api.Web {
 		}
 
 		public IServicesDataRequest CreateServicesDataRequest() {
-			return new ServicesDataRequest(_endpoint);
+			return new ServicesDataRequest(_endpoint, _applicationId, _applicationKey);
 		}
 
 		public IServicesDataVersionRequest CreateServicesDataVersionRequest() {
-			return new ServicesDataVersionRequest(_endpoint);
+			return new ServicesDataVersionRequest(_endpoint, _applicationId, _applicationKey);
 		}
 	}
 }

@@ -22,7 +22,7 @@ public class NoAdsOffer : InAppTokensOffer
 		_freeText.Text = "+" + Help.FormatMoney(500000);
 		
 		_freeText.transform.localPosition =
-			_quantityText.transform.localPosition.Translate(0f, -30f);
+			_quantityText.transform.localPosition.Translate(0f, -30f, 0);
 
 		_freeText.gameObject.SetActive(true);
 		

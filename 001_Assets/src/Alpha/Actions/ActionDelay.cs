@@ -1,0 +1,13 @@
+namespace Alpha
+{
+	public class ActionDelay : ActionInterval
+	{
+		public ActionDelay(float duration) : base(duration)
+		{
+		}
+
+		public override void Update(float t)
+		{
+		}
+	}
+}

@@ -1,0 +1,7 @@
+namespace Alpha
+{
+	public enum Axes
+	{
+		All
+	}
+}

@@ -1,0 +1,105 @@
+using System;
+using Alpha;
+using Hive;
+using Hive.Cms;
+using Hive.GameCenter;
+using Hive.InAppPurchases;
+using SmartLocalization;
+using UnityEngine;
+
+public class AppDelegate : AppDelegateBase
+{
+	public static long SessionTicks;
+
+	public override void ApplicationInit()
+	{
+		Newtonsoft.Json.JsonConvert.PopulateObject(Resources.Load<TextAsset>("AppProfile").text, new GooglePlayAppProfile());
+
+		Player.Instance.LoadFromFile();
+		LanguageManager.Instance.ChangeLanguage(Player.Instance.Language);
+		SoundManager.Instance.MuteMusic = !Player.Instance.MusicEnabled;
+		SoundManager.Instance.MuteSfx = !Player.Instance.SfxEnabled;
+
+		HiveFoundation.StartHost(builder => builder
+			.AddGameCenter(CreateAchievements(), new GcLeaderboard[] { new Leaderboard("Turns", Leaderboards.Turns) })
+			.AddHiveCms(config => config.UseTestBackend().AddAppConfigService<GameConfigService>((Action<GameConfigService>)null)));
+
+		Player.Instance.TotalSessions++;
+		Player.Instance.AppSessionsCount++;
+		UpdateSubscriptionStatus();
+
+		GameSession.Current = new GameSession();
+		GameSession.Current.Load();
+	}
+
+	public override void ApplicationBecomeActive()
+	{
+		SessionTicks = Player.Instance.SafeUtcNow.Ticks;
+	}
+
+	public override void ApplicationResignActive()
+	{
+		Player.Instance.InGameTicks += Player.Instance.SafeUtcNow.Ticks - SessionTicks;
+		SessionTicks = Player.Instance.SafeUtcNow.Ticks;
+		if (GameSession.Current != null && GameSession.Current.State != GameSession.States.MainMenu)
+		{
+			GameSession.Current.Save();
+		}
+		Player.Instance.SaveToFile(null, true);
+	}
+
+	public static void UpdateSubscriptionStatus()
+	{
+		InAppPurchases.RequestProductsData(new InAppProduct[] { InAppProducts.WeeklySubscription, InAppProducts.MonthlySubscription, InAppProducts.YearlySubscription }, (sender, args) => { });
+	}
+
+	public static void ApplySubscriptionRewards()
+	{
+		if (!Player.Instance.Vip)
+		{
+			return;
+		}
+		Player.Instance.StarCoins += GameConst.COINS_VIP_BONUS;
+		Player.Instance.Consul += GameConst.CONSUL_VIP_BONUS;
+	}
+
+	private static GcAchievement[] CreateAchievements()
+	{
+		return new GcAchievement[]
+		{
+			new Achievement(Achievements.AllGold, 6, true),
+			new Achievement(Achievements.Anarchy, 10, false),
+			new Achievement(Achievements.SayNo, 100, false),
+			new Achievement(Achievements.BudgetMaster, 1000000, false),
+			new Achievement(Achievements.Rich, 1000000, false),
+			new Achievement(Achievements.SoRich, 10000000, false),
+			new Achievement(Achievements.Conqueror, 10, false),
+			new Achievement(Achievements.ForTheArmy, 20, false, 201, 202, 203, 204),
+			new Achievement(Achievements.ForTheFreedom, 20, false),
+			new Achievement(Achievements.ForThePeople, 20, false),
+			new Achievement(Achievements.ForThePolice, 20, false, 101, 102, 103, 104),
+			new Achievement(Achievements.ForTheRiches, 20, false, 401, 402, 403, 404),
+			new Achievement(Achievements.Hetero, 5, false, -503),
+			new Achievement(Achievements.Hitler, 6, true),
+			new Achievement(Achievements.Monarch, 100, false),
+			new Achievement(Achievements.Patriot, 50, true),
+			new Achievement(Achievements.Plots, 25, false),
+			new Achievement(Achievements.Thinker, 100, false),
+			new Achievement(Achievements.XXX, 10, false),
+			new Achievement(Achievements.Traitor, 1, false),
+			new Achievement(Achievements.Adored, 5, false),
+			new Achievement(Achievements.Brain, 25, false),
+			new Achievement(Achievements.Performer, 30, false),
+			new Achievement(Achievements.Castro, 5, false),
+			new Achievement(Achievements.StoneWall, 5, false),
+			new Achievement(Achievements.Untouchable, 10, false),
+			new Achievement(Achievements.Punisher, 10, false),
+			new Achievement(Achievements.Victory, 5, false),
+			new Achievement(Achievements.TrueLeader, 10, false),
+			new Achievement(Achievements.Armageddon, 5, false),
+			new Achievement(Achievements.OilKing, 10, false),
+			new Achievement(Achievements.BlackGold, 3, true),
+			new Achievement(Achievements.EarthGold, 1000000, false)
+		};
+	}
+}

@@ -1,0 +1,9 @@
+public class FeeChangedEvent : GameEvent
+{
+	public int Value;
+
+	public FeeChangedEvent(int value)
+	{
+		Value = value;
+	}
+}

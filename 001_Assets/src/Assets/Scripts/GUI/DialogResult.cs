@@ -1,0 +1,8 @@
+public enum DialogResult
+{
+	Positive,
+	Negative,
+	Cancel,
+	Ok = Positive,
+	Yes = Positive
+}

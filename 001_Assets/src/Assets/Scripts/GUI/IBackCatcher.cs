@@ -1,0 +1,4 @@
+public interface IBackCatcher
+{
+	System.Action OnBackButtonPressed { get; }
+}

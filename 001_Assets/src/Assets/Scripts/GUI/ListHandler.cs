@@ -1,0 +1,1 @@
+public delegate void ListHandler(KGUI selected, int index);

@@ -1,0 +1,4 @@
+public static class Utility
+{
+	public const string ATLAS = "Atlases/Gameplay/Gameplay";
+}

@@ -1,0 +1,5 @@
+public enum ViewType
+{
+	Screen,
+	World
+}

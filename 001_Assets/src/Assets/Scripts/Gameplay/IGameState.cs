@@ -1,0 +1,5 @@
+public interface IGameState
+{
+	void SaveState(GameSession session);
+	void LoadState(GameSession session);
+}

@@ -1,0 +1,8 @@
+public enum RevolutionReason
+{
+	AssassinationAttempt,
+	RedZone,
+	WarLost,
+	NotEnoughMoney,
+	TooPowerfullFaction
+}

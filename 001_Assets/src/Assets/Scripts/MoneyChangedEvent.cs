@@ -1,0 +1,9 @@
+public class MoneyChangedEvent : GameEvent
+{
+	public int Value;
+
+	public MoneyChangedEvent(int value)
+	{
+		Value = value;
+	}
+}

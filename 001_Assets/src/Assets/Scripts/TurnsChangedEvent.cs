@@ -1,0 +1,9 @@
+public class TurnsChangedEvent : GameEvent
+{
+	public int Value;
+
+	public TurnsChangedEvent(int value)
+	{
+		Value = value;
+	}
+}

@@ -1,0 +1,6 @@
+public enum GameOfferResultCode
+{
+	Accepted,
+	Canceled,
+	Timeout
+}

@@ -1,0 +1,1 @@
+public delegate void GameOfferResultDelegate(GameOffer sender, GameOfferResultCode result);

@@ -1,0 +1,9 @@
+public class TimerWarningEvent : GameEvent
+{
+	public int Seconds;
+
+	public TimerWarningEvent(int seconds)
+	{
+		Seconds = seconds;
+	}
+}

@@ -1,0 +1,11 @@
+using System.Collections;
+
+namespace Hive.Cms.Api
+{
+	public interface IApiRequest
+	{
+		ApiResultCode ResultCode { get; }
+		bool Success { get; }
+		IEnumerator Send();
+	}
+}

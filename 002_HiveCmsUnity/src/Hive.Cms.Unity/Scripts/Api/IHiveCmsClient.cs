@@ -1,0 +1,8 @@
+namespace Hive.Cms.Api
+{
+	public interface IHiveCmsClient
+	{
+		IServicesDataRequest CreateServicesDataRequest();
+		IServicesDataVersionRequest CreateServicesDataVersionRequest();
+	}
+}

@@ -1,0 +1,7 @@
+namespace Hive.Cms.Api
+{
+	public interface IServicesDataVersionRequest : IApiRequest
+	{
+		int ServicesDataVersion { get; }
+	}
+}

@@ -1,0 +1,6 @@
+namespace Hive.Cms
+{
+	public interface IServiceUpdaterContext
+	{
+	}
+}

@@ -1,0 +1,4 @@
+namespace Hive.GameCenter
+{
+	public delegate void GameCenterEventHandler(object sender, GameCenterEventArgs e);
+}

@@ -1,0 +1,4 @@
+namespace Hive.GameCenter
+{
+	public delegate void LeaderboardEventHandler(GcLeaderboard leaderboard, DataSource source);
+}

@@ -1,0 +1,9 @@
+// Stands in for TouchScript's MouseInput (plain stand-in): while enabled, TouchManager lets the host's input reach gestures.
+using UnityEngine;
+
+namespace TouchScript.InputSources
+{
+	public class MouseInput : MonoBehaviour
+	{
+	}
+}

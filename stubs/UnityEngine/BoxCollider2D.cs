@@ -1,0 +1,9 @@
+// Stands in for UnityEngine.BoxCollider2D: holds its box, no physics (plain stand-in, engine).
+namespace UnityEngine
+{
+	public class BoxCollider2D : Behaviour
+	{
+		public Vector2 size { get; set; } = Vector2.one;
+		public Vector2 offset { get; set; }
+	}
+}

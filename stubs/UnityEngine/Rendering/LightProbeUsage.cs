@@ -1,0 +1,8 @@
+// Stands in for UnityEngine.Rendering.LightProbeUsage (plain stand-in, engine).
+namespace UnityEngine.Rendering
+{
+	public enum LightProbeUsage
+	{
+		Off
+	}
+}

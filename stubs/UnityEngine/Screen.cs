@@ -1,0 +1,10 @@
+// Stands in for UnityEngine.Screen: a fixed portrait phone screen (plain stand-in, engine).
+namespace UnityEngine
+{
+	public static class Screen
+	{
+		public static int width { get { return 640; } }
+		public static int height { get { return 1136; } }
+		public static float dpi { get { return 326f; } }
+	}
+}

@@ -1,0 +1,9 @@
+// Stands in for UnityEngine.SendMessageOptions (plain stand-in, engine).
+namespace UnityEngine
+{
+	public enum SendMessageOptions
+	{
+		RequireReceiver,
+		DontRequireReceiver
+	}
+}

@@ -1,0 +1,10 @@
+// Stands in for UnityEngine.Time: advanced by Engine.Frame (plain stand-in, engine).
+namespace UnityEngine
+{
+	public static class Time
+	{
+		public static float deltaTime { get; internal set; }
+		public static float time { get; internal set; }
+		internal static int frameCount { get; set; }
+	}
+}

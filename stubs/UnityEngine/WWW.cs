@@ -1,0 +1,19 @@
+// Stands in for UnityEngine.WWW: a small working replacement that fetches the URL through UnityWebRequest/HttpClient (web requests).
+using UnityEngine.Networking;
+
+namespace UnityEngine
+{
+	public class WWW : AsyncOperation
+	{
+		readonly UnityWebRequest _request;
+
+		public WWW(string url)
+		{
+			_request = UnityWebRequest.Get(url);
+			_request.SendWebRequest();
+		}
+
+		public override bool isDone { get { return _request.isDone; } }
+		public string text { get { return isDone && _request.error == null ? _request.downloadHandler.text : ""; } }
+	}
+}

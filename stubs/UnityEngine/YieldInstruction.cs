@@ -1,0 +1,7 @@
+// Stands in for UnityEngine.YieldInstruction (plain stand-in, engine).
+namespace UnityEngine
+{
+	public class YieldInstruction
+	{
+	}
+}
