@@ -3,7 +3,7 @@ namespace UnityEngine
 {
 	public class BoxCollider2D : Behaviour
 	{
-		public Vector2 size { get; set; } = Vector2.one;
+		public Vector2 size { get; set; } = new Vector2(1, 1);
 		public Vector2 offset { get; set; }
 	}
 }

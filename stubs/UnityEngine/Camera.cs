@@ -15,12 +15,12 @@ namespace UnityEngine
 
 		public Vector3 WorldToScreenPoint(Vector3 position)
 		{
-			return position - transform.position + new Vector3(Screen.width * 0.5f, Screen.height * 0.5f);
+			return position - transform.position + new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0);
 		}
 
 		public Vector3 ScreenToWorldPoint(Vector3 position)
 		{
-			return position + transform.position - new Vector3(Screen.width * 0.5f, Screen.height * 0.5f);
+			return position + transform.position - new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0);
 		}
 
 		public CommandBuffer[] GetCommandBuffers(CameraEvent evt)

@@ -18,6 +18,7 @@ namespace UnityEngine
 			return new Color32(To(c.r), To(c.g), To(c.b), To(c.a));
 		}
 
+
 		public static implicit operator Color(Color32 c)
 		{
 			return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);

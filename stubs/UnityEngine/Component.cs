@@ -15,15 +15,8 @@ namespace UnityEngine
 			return _gameObject.GetComponent<T>();
 		}
 
-		public T[] GetComponents<T>()
-		{
-			return _gameObject.GetComponents<T>();
-		}
 
-		public T GetComponentInChildren<T>()
-		{
-			return _gameObject.GetComponentInChildren<T>();
-		}
+
 
 		public T[] GetComponentsInChildren<T>()
 		{

@@ -88,6 +88,7 @@ namespace UnityEngine
 			return _components.OfType<T>().ToArray();
 		}
 
+
 		public T GetComponentInChildren<T>()
 		{
 			return GetComponentsInChildren<T>().FirstOrDefault();

@@ -14,7 +14,7 @@ namespace UnityEngine
 
 		public static Object Load(string path)
 		{
-			return Load(path, typeof(GameObject));
+			return Load(path, typeof(TextAsset)) ?? Load(path, typeof(GameObject));
 		}
 
 		static Object Load(string path, Type type)

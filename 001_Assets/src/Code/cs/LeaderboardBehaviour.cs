@@ -18,7 +18,7 @@ public class Leaderboard : GcLeaderboard
 
     protected override void OnScoreChanged(DataSource source, long score)
     {
-        Alpha.Player.Instance.DataRoot.SetInt64("Leaderboards." + _key, 0, true);
+        Alpha.Player.Instance.DataRoot.SetInt64("Leaderboards." + _key, score, true);
         base.OnScoreChanged(source, score);
     }
 

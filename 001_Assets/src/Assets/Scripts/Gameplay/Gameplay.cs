@@ -978,7 +978,7 @@ public class Gameplay : TransformObject, IBackCatcher
             {
                 var winReport = new GameObject("Report").AddComponent<ReportControl>();
                 winReport.transform.parent = transform;
-                winReport.LoadOverflow(Factions.ORDER[i], GameSession.Current);
+                winReport.LoadOverflow(Array.IndexOf(Factions.ORDER, i), GameSession.Current);
                 return true;
             }
             else if (f.ActiveDisorder != null &&

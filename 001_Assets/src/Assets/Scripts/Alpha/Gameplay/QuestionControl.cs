@@ -548,7 +548,7 @@ public class QuestionControl : KText, IGameState
 		if (faction.Questions.Count == 1)
 			q = faction.Questions[0];
 		else
-			q = faction.Questions[Help.Random.Next(0, faction.Questions.Count - 1)];
+			q = faction.Questions[Help.Random.Next(0, faction.Questions.Count)];
 		faction.Questions.Remove(q);
 		GameSession.Current.RemovedQuestions.Add(q.Id);
 		return q;
@@ -575,7 +575,7 @@ public class QuestionControl : KText, IGameState
 		if (faction.PlotQuestions.Count == 1)
 			q = faction.PlotQuestions[0];
 		else
-			q = faction.PlotQuestions[Help.Random.Next(0, faction.PlotQuestions.Count - 1)];
+			q = faction.PlotQuestions[Help.Random.Next(0, faction.PlotQuestions.Count)];
 		faction.PlotQuestions.Remove(q);
 		return q;
 	}

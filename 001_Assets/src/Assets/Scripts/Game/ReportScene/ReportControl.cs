@@ -131,6 +131,7 @@ public class ReportControl : KGUI, IGameState
     
     if (isActiveConsul)
     {
+      answer = new Answer { Text = answer.Value.Text, Mark = answer.Value.Mark, Cost = answer.Value.Cost, Reputation = (int[])answer.Value.Reputation.Clone() };
       for (var i = 0; i < GameSession.Current.Factions.Length; i++)
       {
         if (answer.Value.Reputation[i] < 0)
