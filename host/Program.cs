@@ -34,6 +34,43 @@ public static class Program
 		SceneManager.Register("Boot", BuildBoot);
 		SceneManager.Register("MainMenu", () => new GameObject("SceneRoot").AddComponent<MainMenuController>());
 		SceneManager.Register("Gameplay", () => new GameObject("SceneRoot").AddComponent<Gameplay>());
+
+		// What the prefabs that the code takes parts from hold; the other prefabs stay blank.
+		Resources.Register("Particles/Bricks", go => go.AddComponent<ParticleSystem>());
+		Resources.Register("Particles/Cars", go => go.AddComponent<ParticleSystem>());
+		Resources.Register("Particles/Rain", go =>
+		{
+			Child(go, "Drops").AddComponent<ParticleSystem>();
+			go.AddComponent<AudioSource>();
+			go.AddComponent<Rain>();
+		});
+		Resources.Register("Particles/Clouds", go =>
+		{
+			Clouds clouds = go.AddComponent<Clouds>();
+			clouds.LeftBig = Child(go, "LeftBig").AddComponent<ParticleSystem>();
+			clouds.LeftSmall = Child(go, "LeftSmall").AddComponent<ParticleSystem>();
+			clouds.RightBig = Child(go, "RightBig").AddComponent<ParticleSystem>();
+			clouds.RightSmall = Child(go, "RightSmall").AddComponent<ParticleSystem>();
+		});
+		Resources.Register("Prefabs/DerrickButton", go =>
+		{
+			Child(go, "Rotor").AddComponent<tk2dSprite>();
+			Child(go, "Bucket").AddComponent<tk2dSprite>();
+			go.AddComponent<DerrickAnimator>();
+		});
+		Resources.Register("Prefabs/VIP", go =>
+		{
+			VipButtonAnimation vip = go.AddComponent<VipButtonAnimation>();
+			vip.Reflection = Child(go, "Reflection").AddComponent<SpriteRenderer>();
+			vip.Mask = Child(go, "Mask").AddComponent<SpriteMask>();
+		});
+	}
+
+	private static GameObject Child(GameObject parent, string name)
+	{
+		GameObject child = new GameObject(name);
+		child.transform.parent = parent.transform;
+		return child;
 	}
 
 	// The tk2dCamera prefab of the boot scene: the app root with its camera, sound and effects.

@@ -127,10 +127,14 @@ namespace UnityEngine
 		internal static void Activate(GameObject go)
 		{
 			foreach (Component c in go._components.ToArray())
+			{
+				if (!go.activeInHierarchy)
+					return;
 				if (!c._awoken)
 					Awaken(c);
 				else if (c is Behaviour b && b._enabled)
 					Send(c, "OnEnable");
+			}
 			foreach (Transform child in go.transform._children.ToArray())
 				if (child.gameObject._activeSelf)
 					Activate(child.gameObject);
@@ -236,7 +240,7 @@ namespace UnityEngine
 					co.Stack.Pop();
 					co.Done = co.Stack.Count == 0;
 					if (co.Done)
-						foreach (Coroutine waiting in Coroutines.Where(x => x.Wait == co && !x.Done).ToArray())
+						foreach (Coroutine waiting in Coroutines.Where(x => x.Wait == co && !x.Done && x.Owner && x.Owner.gameObject.activeInHierarchy).ToArray())
 							Step(waiting, inEndOfFrame);
 					continue;
 				}

@@ -36,9 +36,16 @@ namespace UnityEngine
 		internal static GameObject Template(string name)
 		{
 			GameObject go = new GameObject(name);
-			Engine.Objects.Remove(go);
-			go._template = true;
+			go.MakeTemplate();
 			return go;
+		}
+
+		internal void MakeTemplate()
+		{
+			Engine.Objects.Remove(this);
+			_template = true;
+			foreach (Transform child in transform._children)
+				child.gameObject.MakeTemplate();
 		}
 
 		public void SetActive(bool value)

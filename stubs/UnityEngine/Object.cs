@@ -40,11 +40,6 @@ namespace UnityEngine
 			return base.GetHashCode();
 		}
 
-		public override string ToString()
-		{
-			return name + " (" + GetType().FullName + ")";
-		}
-
 		public static void Destroy(Object obj)
 		{
 			if (obj)

@@ -1,10 +1,9 @@
 // Stands in for UnityEngine.Transform: the hierarchy and local/world position, rotation and scale (plain stand-in, engine).
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal readonly List<Transform> _children = new List<Transform>();
 		Transform _parent;
@@ -116,11 +115,6 @@ namespace UnityEngine
 		public void Translate(float x, float y, float z)
 		{
 			position += rotation * new Vector3(x, y, z);
-		}
-
-		public IEnumerator GetEnumerator()
-		{
-			return _children.ToArray().GetEnumerator();
 		}
 	}
 }

@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.WWW: a small working replacement that fetches the URL through UnityWebRequest/HttpClient (web requests).
+// Stands in for UnityEngine.WWW: fetches the URL through UnityWebRequest/HttpClient for real (small working replacement, web requests).
 using UnityEngine.Networking;
 
 namespace UnityEngine

@@ -1,11 +1,11 @@
-// Stands in for UnityEngine.Networking.DownloadHandler: the body of an answer (web requests).
+// Stands in for UnityEngine.Networking.DownloadHandler: the body of an answer (small working replacement, web requests).
 using System.Text;
 
 namespace UnityEngine.Networking
 {
 	public class DownloadHandler
 	{
-		public byte[] data { get; internal set; } = new byte[0];
+		internal byte[] data { get; set; } = new byte[0];
 		public string text { get { return Encoding.UTF8.GetString(data); } }
 	}
 }

@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.Networking.UnityWebRequest: a small working replacement that sends the request through HttpClient (web requests).
+// Stands in for UnityEngine.Networking.UnityWebRequest: sends the request through HttpClient for real (small working replacement, web requests).
 using System;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -20,7 +20,7 @@ namespace UnityEngine.Networking
 		public long responseCode { get; private set; }
 		public string error { get; private set; }
 		public bool isNetworkError { get; private set; }
-		public bool isDone { get { return _task != null && _task.IsCompleted; } }
+		internal bool isDone { get { return _task != null && _task.IsCompleted; } }
 
 		public static UnityWebRequest Get(string uri)
 		{

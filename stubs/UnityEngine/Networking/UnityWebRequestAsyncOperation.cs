@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.Networking.UnityWebRequestAsyncOperation: done when the request has its answer (web requests).
+// Stands in for UnityEngine.Networking.UnityWebRequestAsyncOperation: done when the request has its answer (small working replacement, web requests).
 namespace UnityEngine.Networking
 {
 	public class UnityWebRequestAsyncOperation : AsyncOperation

@@ -4,9 +4,7 @@ namespace UnityEngine.SceneManagement
 	public struct Scene
 	{
 		internal int _handle;
-		internal string _name;
 
-		public string name { get { return _name; } }
 		public bool isLoaded { get { return SceneManager.ByHandle(_handle)._handle != 0; } }
 
 		public static bool operator ==(Scene a, Scene b)

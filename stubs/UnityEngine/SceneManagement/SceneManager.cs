@@ -8,7 +8,7 @@ namespace UnityEngine.SceneManagement
 	public static class SceneManager
 	{
 		static readonly Dictionary<string, Action> _builders = new Dictionary<string, Action>();
-		static readonly List<Scene> _scenes = new List<Scene> { new Scene { _handle = 1, _name = "" } };
+		static readonly List<Scene> _scenes = new List<Scene> { new Scene { _handle = 1 } };
 		static readonly List<Action> _pending = new List<Action>();
 		static int _next = 1;
 
@@ -28,7 +28,7 @@ namespace UnityEngine.SceneManagement
 						Engine.DestroyNow(go);
 				_scenes.Clear();
 			}
-			Scene scene = new Scene { _handle = ++_next, _name = sceneName };
+			Scene scene = new Scene { _handle = ++_next };
 			_scenes.Add(scene);
 			int active = ActiveHandle;
 			ActiveHandle = scene._handle;

@@ -9,6 +9,7 @@ public static class GameplayHelper
 {
 	public const int HelpLayer = Dialog.LAYER;
 
+	// What granting (or refusing) a faction's passion adds to (or takes from) its reputation.
 	private const int PASSION_REPUTATION = 2;
 
 	public static readonly Vector2 ReportCrossSize = new Vector2(32f, 32f);
@@ -28,6 +29,7 @@ public static class GameplayHelper
 			GameSession.Current.Save();
 	}
 
+	// The current screen gives way to the result screen, as a restored Result state shows it (Gameplay.LoadSave).
 	public static void EndGame()
 	{
 		var gameplay = Gameplay.Instance;

@@ -1,0 +1,55 @@
+using System;
+using System.IO;
+using System.Linq;
+using TouchScript;
+using TouchScript.Gestures;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+	// The game booted once in the test process, as the host boots it, for the tests that set state or stand-ins directly.
+	public sealed class InProcessGame
+	{
+		private static bool _booted;
+
+		public static void Boot()
+		{
+			if (_booted)
+			{
+				return;
+			}
+			_booted = true;
+			Engine.DataPath = Path.Combine(Path.GetTempPath(), "dictator-inproc-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(Engine.DataPath);
+			Program.RegisterScenes();
+			SceneManager.LoadScene("Boot");
+			Program.Frames(2f);
+		}
+
+		public static void Frames(float seconds)
+		{
+			Program.Frames(seconds);
+		}
+
+		public static bool Tap(string name)
+		{
+			GameObject target = UnityEngine.Object.FindObjectsOfType<Gesture>().Select(g => g.gameObject).FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+			Assert.True(target != null, "nothing named " + name + " to tap on:\n" + Program.Screen());
+			bool tapped = TouchManager.Tap(target);
+			Program.Frames(1f / 30f);
+			return tapped;
+		}
+
+		public static string Screen()
+		{
+			return Program.Screen();
+		}
+	}
+
+	[CollectionDefinition("InProcess", DisableParallelization = true)]
+	public class InProcessCollection
+	{
+	}
+}
