@@ -12,7 +12,7 @@ namespace Game.Tests
 				string output = game.Play("wait 2", "tap OptionsButton", "wait 2", "screen", "back", "wait 2", "tap StatisticButton", "wait 2", "screen", "back", "wait 2", "screen");
 				Assert.Contains("SETTINGS", output);
 				Assert.Contains("STATISTICS", output);
-				Assert.EndsWith("[Campaign]\n  Play\n", output.Replace("\r", ""));
+				Assert.EndsWith("[Campaign]\n  Play\n[QuestControl]\n", output.Replace("\r", ""));
 			}
 		}
 	}
