@@ -1,5 +1,5 @@
 // The start: does Unity's part for the game's code. It registers what each scene holds, loads the boot scene,
-// runs the frames and takes typed commands (tap, press, release, back, wait, screen, pause, resume, quit).
+// runs the frames and takes typed commands (tap, press, release, pan, back, wait, screen, pause, resume, quit).
 using System;
 using System.IO;
 using System.Linq;
@@ -122,6 +122,7 @@ public static class Program
 				case "tap": Touch(output, arg, TouchManager.Tap); break;
 				case "press": Touch(output, arg, TouchManager.Press); break;
 				case "release": Touch(output, arg, TouchManager.Release); break;
+				case "pan": Pan(output, arg.Split(' ')); break;
 				case "back": Engine.PressKey(KeyCode.Escape); Frames(FRAME); break;
 				case "wait": Frames(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture)); break;
 				case "screen": output.Write(Screen()); break;
@@ -146,9 +147,17 @@ public static class Program
 		}
 	}
 
+	private static void Pan(TextWriter output, string[] args)
+	{
+		float dx = float.Parse(args[1], System.Globalization.CultureInfo.InvariantCulture);
+		float dy = float.Parse(args[2], System.Globalization.CultureInfo.InvariantCulture);
+		Touch(output, args[0], target => TouchManager.Pan(target, new Vector2(dx, dy)));
+	}
+
+	// The named object that can be touched; the newest one when several share the name (a dialog over a page).
 	private static void Touch(TextWriter output, string name, Func<GameObject, bool> touch)
 	{
-		GameObject target = UnityEngine.Object.FindObjectsOfType<Gesture>().Select(g => g.gameObject).FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+		GameObject target = UnityEngine.Object.FindObjectsOfType<Gesture>().Select(g => g.gameObject).LastOrDefault(g => g.name == name && g.activeInHierarchy);
 		if (target == null || !touch(target))
 		{
 			output.WriteLine("nothing to touch: " + name);

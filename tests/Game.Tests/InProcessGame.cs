@@ -35,7 +35,7 @@ namespace Game.Tests
 
 		public static bool Tap(string name)
 		{
-			GameObject target = UnityEngine.Object.FindObjectsOfType<Gesture>().Select(g => g.gameObject).FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+			GameObject target = UnityEngine.Object.FindObjectsOfType<Gesture>().Select(g => g.gameObject).LastOrDefault(g => g.name == name && g.activeInHierarchy);
 			Assert.True(target != null, "nothing named " + name + " to tap on:\n" + Program.Screen());
 			bool tapped = TouchManager.Tap(target);
 			Program.Frames(1f / 30f);

@@ -23,6 +23,14 @@ public class AppDelegate : AppDelegateBase
 		HiveFoundation.StartHost(builder => builder
 			.AddGameCenter(CreateAchievements(), new GcLeaderboard[] { new Leaderboard("Turns", Leaderboards.Turns) })
 			.AddHiveCms(config => config.UseTestBackend().AddAppConfigService<GameConfigService>((Action<GameConfigService>)null)));
+		// The platform's completion banner is off (GameCenter.Instance): a newly gained achievement shows the game's own dialog, which shares it.
+		GameCenter.AchievementChanged += (achievement, source) =>
+		{
+			if (source == DataSource.Local && achievement.Gained)
+			{
+				SceneController.Instance.DialogsPool.ShowDialog(Dialogs.ShareAchievementDialog((Achievement)achievement));
+			}
+		};
 
 		Player.Instance.TotalSessions++;
 		Player.Instance.AppSessionsCount++;
@@ -34,7 +42,15 @@ public class AppDelegate : AppDelegateBase
 
 	public override void ApplicationBecomeActive()
 	{
+		IsActive = true;
 		SessionTicks = Player.Instance.SafeUtcNow.Ticks;
+		// The second-day advisers promised by Dialogs.SecondDayAdvices (ConsulButton's tutorial) come a day after it was shown.
+		if (!Player.Instance.AdvicesBonusRecieved && Player.Instance.AdvicesBonusTime != null && Player.Instance.SafeUtcNow >= Player.Instance.AdvicesBonusTime.Value.AddDays(1))
+		{
+			Player.Instance.AdvicesBonusRecieved = true;
+			Player.Instance.Consul += GameConst.SECOND_DAY_CONSUL;
+			SceneController.Instance.DialogsPool.ShowDialog(Dialogs.SecondDayReward());
+		}
 	}
 
 	public override void ApplicationResignActive()

@@ -41,6 +41,11 @@ public class KSimpleButton : KButton
 		get { return base.State; }
 		set
 		{
+			if (_sprite == null)
+			{
+				_state = value;
+				return;
+			}
 			base.State = value;
 			if (_sprite != null)
 			{

@@ -768,6 +768,8 @@ public class Gameplay : TransformObject, IBackCatcher
                     f.ActiveDisorder = new Disorder(Disorder.Types.Revolution);
                     f.JailedCounter = 0;
                 }
+                else if (f.Jailed == 0)
+                    f.ActiveDisorder = new Disorder(Disorder.Types.Attempt);
                 else if (f.Reputation <= 3)
                 {
                     //reset passion

@@ -33,7 +33,7 @@ public class MMStatisticPage : MMPage
 		}
 		LoadItem("Time", LangLibrary.GetText("Stats.TimeSpend"), new DateTime(Player.Instance.InGameTicks).ToString("HH:MM:SS"));
 		LoadItem("Turns", LangLibrary.GetText("Stats.Turns"), Player.Instance.TotalTurns.ToString());
-		LoadItem("Turns", LangLibrary.GetText("Stats.LongestRule"), Player.Instance.LongestRule.ToString());
+		LoadItem("Turns", LangLibrary.GetText("Stats.LongestRule"), Player.Instance.MaxTurnsInOneSession.ToString());
 		LoadItem("Money", LangLibrary.GetText("Stats.MoneySpend"), Help.FormatMoney(Player.Instance.TotalMoneySpend));
 		LoadItem("Money", LangLibrary.GetText("Stats.MoneyIncome"), Help.FormatMoney(Player.Instance.TotalMoneyIncome));
 		LoadItem("Consul", LangLibrary.GetText("Stats.ConsulUsed"), Player.Instance.ConsulUsed.ToString());

@@ -301,6 +301,8 @@ namespace Alpha
 		{
 			get
 			{
+				if (this._advicesBonusTime == null && this.DataRoot.GetInt64("Player.AdvicesBonusTime", 0L) != 0L)
+					this._advicesBonusTime = new DateTime(this.DataRoot.GetInt64("Player.AdvicesBonusTime", 0L), DateTimeKind.Utc);
 				return this._advicesBonusTime;
 			}
 			set

@@ -12,7 +12,9 @@ public static class UseConsulDialog
 		text.MaxWidth = DScreen.RefSize.x * 0.8f;
 		text.Load();
 
-		return PopupDialog.Show(PopupDialog.MessageMode.Ask, text, LangLibrary.GetText("Consul.Title"), "ConsulIcon",
+		PopupDialog result = PopupDialog.Show(PopupDialog.MessageMode.Ask, text, LangLibrary.GetText("Consul.Title"), "ConsulIcon",
 			Color.white, Color.white, 0, PopupDialog.HeaderStyle.Left, Palette.DialogBack, 0, callBack);
+		result.YesButton.Text = LangLibrary.GetText("Message.Yes");
+		return result;
 	}
 }

@@ -1,0 +1,79 @@
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace Game.Tests
+{
+	// Leave and resume (issue 8 job 21), played through the host.
+	public class ResumeTests
+	{
+		// Each faction's row of the report with its reputation change.
+		private static string Changes(string screen)
+		{
+			return string.Join("|", Regex.Matches(screen, @"\[(.+?): \d+ \(\d\)\]\n  ([-+]?\d+)").Select(m => m.Groups[1].Value + m.Groups[2].Value));
+		}
+
+		[Fact]
+		public void MenuButtonAndBackKeyAskToLeaveAndEndTheGame()
+		{
+			using (HostSession game = new HostSession())
+			{
+				string output = game.Play("wait 2", "tap Campaign", "wait 8", "back", "wait 2", "screen", "tap No", "wait 2", "screen",
+					"tap MenuButton", "wait 2", "tap Yes", "wait 4", "screen");
+				string[] screens = output.Split(new[] { "[MenuButton]" }, System.StringSplitOptions.None);
+				Assert.Equal(4, screens.Length);
+				Assert.Contains("Leave the game?", screens[0]);
+				Assert.DoesNotContain("Leave the game?", screens[1]);
+				Assert.Contains("[The Family]", screens[2]);
+				Assert.Contains("[AgainButton]", screens[3]);
+				Assert.Contains("[ExitButton]", screens[3]);
+				Assert.DoesNotContain("[The Family]", screens[3]);
+			}
+		}
+
+		[Fact]
+		public void QuittingDuringAQuestionOrAReportResumesThere()
+		{
+			using (HostSession game = new HostSession())
+			{
+				string asked = game.Play("wait 2", "tap Campaign", "wait 8", "tap Army", "wait 4", "screen");
+				string question = Regex.Match(asked, @"\n(.+)\n  Army\n  \[YesButton\]").Groups[1].Value;
+				Assert.NotEqual(string.Empty, question);
+
+				string resumed = game.Play("wait 3", "screen", "tap NoButton", "wait 6", "screen");
+				Assert.Contains(question + "\n  Army\n  [YesButton]", resumed);
+				Assert.DoesNotContain("[Campaign]", resumed);
+				string report = Regex.Match(resumed, @"\[ContinueButton\][\s\S]*").Value;
+				Assert.Equal(6, Changes(report).Split('|').Length);
+
+				string again = game.Play("wait 3", "screen", "tap ContinueButton", "wait 4", "screen");
+				Assert.Equal(Changes(report), Changes(again.Substring(0, again.LastIndexOf("[MenuButton]"))));
+				Assert.Contains("Audience", again.Substring(again.LastIndexOf("[MenuButton]")));
+				Assert.Matches(@"\n2\n\[MenuButton\][\s\S]*Audience", again);
+			}
+		}
+
+		[Fact]
+		public void ABrokenSaveResumesFromItsBackup()
+		{
+			using (HostSession game = new HostSession())
+			{
+				game.Play("wait 2", "tap Campaign", "wait 8", "tap Army", "wait 4");
+				game.Play("wait 3", "tap NoButton", "wait 6");
+				string session = Path.Combine(game.Data, "Hive", "session.dat");
+				File.WriteAllBytes(session, new byte[] { 1, 2, 3 });
+				string resumed = game.Play("wait 3", "screen");
+				Assert.Contains("session.dat' is corrupted", game.Errors);
+				Assert.Contains("session_old.dat' is loaded", game.Errors);
+				Assert.Contains("[NoButton]", resumed);
+				Assert.DoesNotContain("[ContinueButton]", resumed);
+
+				File.WriteAllBytes(session, new byte[] { 1, 2, 3 });
+				File.WriteAllBytes(Path.Combine(game.Data, "Hive", "session_old.dat"), new byte[] { 1, 2, 3 });
+				string menu = game.Play("wait 3", "screen");
+				Assert.Contains("[Campaign]", menu);
+			}
+		}
+	}
+}
