@@ -7,7 +7,7 @@ using Xunit;
 namespace Game.Tests
 {
 	// The first game's tutorial (issue 8 job 20), played through the host.
-	public class QuestTests
+	public class TutorialTests
 	{
 		[Fact]
 		public void FirstGameWalksThroughTheTutorialOnce()

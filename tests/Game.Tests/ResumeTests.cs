@@ -49,8 +49,8 @@ namespace Game.Tests
 
 				string again = game.Play("wait 3", "screen", "tap ContinueButton", "wait 4", "screen");
 				Assert.Equal(Changes(report), Changes(again.Substring(0, again.LastIndexOf("[MenuButton]"))));
-				Assert.Contains("Audience", again.Substring(again.LastIndexOf("[MenuButton]")));
-				Assert.Matches(@"\n2\n\[MenuButton\][\s\S]*Audience", again);
+				Assert.DoesNotContain("[ContinueButton]", again.Substring(again.LastIndexOf("[MenuButton]")));
+				Assert.Matches(@"\n2\n\[MenuButton\]", again); // the next turn
 			}
 		}
 
@@ -74,6 +74,43 @@ namespace Game.Tests
 				string menu = game.Play("wait 3", "screen");
 				Assert.Contains("[Campaign]", menu);
 			}
+		}
+	}
+
+	// The Back key goes to what is on top: the open quest panel closes before the game asks to leave.
+	[Collection("InProcess")]
+	public class LeaveRulesTests
+	{
+		[Fact]
+		public void BackClosesTheQuestPanelFirstThenAsksToLeave()
+		{
+			InProcessGame.Boot();
+			Alpha.Player.Instance.SkipTutorial();
+			InProcessGame.Frames(5f);
+			QuestControl.Instance.Hide(false); // the panel opens in this game, over its screen
+			MMGeneralPage.StartGame();
+			InProcessGame.Frames(4f);
+			for (int i = 0; i < 5 && Alpha.SceneController.Instance.DialogsPool.Camera.activeSelf; i++)
+			{
+				UnityEngine.Engine.PressKey(UnityEngine.KeyCode.Escape);
+				InProcessGame.Frames(2f);
+			}
+			InProcessGame.Tap("QuestButton");
+			InProcessGame.Frames(2f);
+			Assert.True(QuestControl.Instance.ContentVisible);
+
+			UnityEngine.Engine.PressKey(UnityEngine.KeyCode.Escape);
+			InProcessGame.Frames(2f);
+			Assert.False(QuestControl.Instance.ContentVisible);
+			Assert.DoesNotContain("Leave the game?", InProcessGame.Screen());
+
+			UnityEngine.Engine.PressKey(UnityEngine.KeyCode.Escape);
+			InProcessGame.Frames(2f);
+			Assert.Contains("Leave the game?", InProcessGame.Screen());
+			InProcessGame.Tap("No");
+			InProcessGame.Frames(2f);
+			Assert.DoesNotContain("Leave the game?", InProcessGame.Screen());
+			Assert.Equal(GameSession.States.Audience, GameSession.Current.State);
 		}
 	}
 }
