@@ -13,7 +13,11 @@ public class AppDelegate : AppDelegateBase
 
 	public override void ApplicationInit()
 	{
-		Newtonsoft.Json.JsonConvert.PopulateObject(Resources.Load<TextAsset>("AppProfile").text, new GooglePlayAppProfile());
+		Hive.Json.JsonNode settings = Hive.Json.JsonNode.ParseJsonString(Resources.Load<TextAsset>("AppProfile").text);
+		GooglePlayAppProfile profile = new GooglePlayAppProfile();
+		profile.BundleId = settings.GetString("BundleId");
+		profile.ProductVersion = settings.GetString("ProductVersion");
+		profile.StorePageUrl = settings.GetString("StorePageUrl");
 
 		Player.Instance.LoadFromFile();
 		LanguageManager.Instance.ChangeLanguage(Player.Instance.Language);
