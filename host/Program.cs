@@ -155,9 +155,14 @@ public static class Program
 	}
 
 	// The named object that can be touched; the newest one when several share the name (a dialog over a page).
+	public static GameObject Touchable(string name)
+	{
+		return UnityEngine.Object.FindObjectsOfType<Gesture>().Select(g => g.gameObject).LastOrDefault(g => g.name == name && g.activeInHierarchy);
+	}
+
 	private static void Touch(TextWriter output, string name, Func<GameObject, bool> touch)
 	{
-		GameObject target = UnityEngine.Object.FindObjectsOfType<Gesture>().Select(g => g.gameObject).LastOrDefault(g => g.name == name && g.activeInHierarchy);
+		GameObject target = Touchable(name);
 		if (target == null || !touch(target))
 		{
 			output.WriteLine("nothing to touch: " + name);

@@ -1,8 +1,6 @@
 using System;
 using System.IO;
-using System.Linq;
 using TouchScript;
-using TouchScript.Gestures;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -35,7 +33,7 @@ namespace Game.Tests
 
 		public static bool Tap(string name)
 		{
-			GameObject target = UnityEngine.Object.FindObjectsOfType<Gesture>().Select(g => g.gameObject).LastOrDefault(g => g.name == name && g.activeInHierarchy);
+			GameObject target = Program.Touchable(name);
 			Assert.True(target != null, "nothing named " + name + " to tap on:\n" + Program.Screen());
 			bool tapped = TouchManager.Tap(target);
 			Program.Frames(1f / 30f);

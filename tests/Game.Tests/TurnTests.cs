@@ -5,7 +5,6 @@ using System.Text;
 using Alpha;
 using Hive.GameCenter;
 using TouchScript;
-using TouchScript.Gestures;
 using UnityEngine;
 using Xunit;
 
@@ -85,14 +84,14 @@ namespace Game.Tests
 			NewGame();
 			Factions factions = GameSession.Current.Factions;
 			factions.People.Reputation = 4;
-			Assert.True(TouchManager.Press(Touchable("RepHint")));
+			Assert.True(TouchManager.Press(Program.Touchable("RepHint")));
 			InProcessGame.Frames(1.5f);
 			foreach (FactionButton button in UnityEngine.Object.FindObjectsOfType<FactionButton>())
 			{
 				Assert.Equal(button.Faction.Reputation, button.transform.Find("RepRoot").childCount);
 				Assert.False(button.Label.gameObject.activeSelf);
 			}
-			Assert.True(TouchManager.Release(Touchable("RepHint")));
+			Assert.True(TouchManager.Release(Program.Touchable("RepHint")));
 			InProcessGame.Frames(1.5f);
 			Assert.All(UnityEngine.Object.FindObjectsOfType<FactionButton>(), b => Assert.True(b.Label.gameObject.activeSelf));
 
@@ -138,7 +137,7 @@ namespace Game.Tests
 			Ask("People");
 			InProcessGame.Tap("ConsulButton");
 			InProcessGame.Frames(1.5f);
-			Tap(Touchable("BuyButton"));
+			Tap(Program.Touchable("BuyButton"));
 			InProcessGame.Frames(3);
 			Assert.Equal(50, Player.Instance.StarCoins);
 			Tap(UnityEngine.Object.FindObjectOfType<PopupDialog>().YesButton.gameObject);
@@ -156,7 +155,7 @@ namespace Game.Tests
 			Player.Instance.StarCoins = 99;
 			InProcessGame.Tap("ConsulButton");
 			InProcessGame.Frames(1.5f);
-			Tap(Touchable("BuyButton"));
+			Tap(Program.Touchable("BuyButton"));
 			InProcessGame.Frames(1.5f);
 			Assert.NotNull(UnityEngine.Object.FindObjectOfType<BlackMarketDialog>());
 			Assert.Equal(99, Player.Instance.StarCoins);
@@ -313,11 +312,6 @@ namespace Game.Tests
 		private static int Progress(string name)
 		{
 			return ((Achievement)GameCenter.Achievements.Find(Achievements.GetAchievementId(name))).Value;
-		}
-
-		private static GameObject Touchable(string name)
-		{
-			return UnityEngine.Object.FindObjectsOfType<Gesture>().Select(g => g.gameObject).First(g => g.name == name && g.activeInHierarchy);
 		}
 
 		private static void Tap(GameObject target)

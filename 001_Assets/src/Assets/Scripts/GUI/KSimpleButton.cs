@@ -47,12 +47,9 @@ public class KSimpleButton : KButton
 				return;
 			}
 			base.State = value;
-			if (_sprite != null)
-			{
-				var color = value == States.Pressed ? PressedColor : NormalColor;
-				color.a *= _sprite.Color.a;
-				_sprite.Color = color;
-			}
+			var color = value == States.Pressed ? PressedColor : NormalColor;
+			color.a *= _sprite.Color.a;
+			_sprite.Color = color;
 		}
 	}
 
