@@ -38,6 +38,7 @@ namespace Game.Tests
 
 		private static void SetRandom(System.Random random)
 		{
+			InProcessGame.Boot(); // booted first: the start's own draws (the day's quests) never take a fixed draw
 			typeof(Help).GetField("_random", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, random);
 		}
 
@@ -131,6 +132,8 @@ namespace Game.Tests
 				g.Turns = 15;
 				g.Disasters.Cataclysm.SafeZone = 0;
 				g.Factions.Riches.Reputation = 14;
+				g.OilLastPayment = 14;
+				g.OilBuildProgress = 4;
 			});
 			Assert.Equal(Disaster.SubTypes.Casuality, game.Disasters.Cataclysm.SubType);
 			Assert.Contains(LangLibrary.GetText("Cataclysm.Text"), InProcessGame.Screen());
@@ -138,6 +141,8 @@ namespace Game.Tests
 			Assert.True(game.Disasters.Cataclysm.IsActive);
 			Assert.NotNull(UnityEngine.Object.FindObjectOfType<Rain>());
 			Assert.Equal(10, game.Factions.Riches.Reputation);
+			Assert.Equal(-1, game.OilLastPayment); // the derrick is destroyed
+			Assert.Equal(0, game.OilBuildProgress);
 			Assert.Contains(LangLibrary.GetText("Game.Next"), InProcessGame.Screen());
 
 			game = Resume(GameSession.States.Splash, g =>
@@ -145,11 +150,13 @@ namespace Game.Tests
 				g.Turns = 15;
 				g.Disasters.Cataclysm.SafeZone = 0;
 				g.Disasters.Cataclysm.SubType = Disaster.SubTypes.Plague;
+				g.OilLastPayment = 14;
 			});
 			InProcessGame.Frames(14);
 			Assert.True(game.Disasters.Cataclysm.IsActive);
 			Assert.NotNull(UnityEngine.Object.FindObjectOfType<Clouds>());
 			Assert.Equal(6, game.Factions.People.Reputation);
+			Assert.NotEqual(-1, game.OilLastPayment); // the plague leaves the derrick
 			Assert.Contains(LangLibrary.GetText("Game.Next"), InProcessGame.Screen());
 		}
 

@@ -25,7 +25,7 @@ namespace Game.Tests
 					"tap AchievementsButton", "wait 2", "screen", "tap BackButton", "wait 2",
 					"tap StatisticButton", "wait 2", "screen", "back", "wait 2", "screen", "back", "wait 1", "tap OptionsButton", "wait 2", "screen");
 				Assert.Matches(new Regex("SETTINGS.*ACHIEVEMENTS.*Golden Age.*STATISTICS.*Turns.*\\[Campaign\\]", RegexOptions.Singleline), output);
-				Assert.EndsWith("[Campaign]\n  Play\n[QuestControl]\n", output.Replace("\r", ""));
+				Assert.EndsWith("[Campaign]\n  Play\n", output.Replace("\r", ""));
 				Assert.Single(Regex.Matches(output, "SETTINGS"));
 				Assert.DoesNotContain("Exception", game.Errors);
 			}

@@ -48,15 +48,20 @@ namespace Game.Tests
 			InProcessGame.Boot();
 			Player player = Player.Instance;
 			player.SkipTutorial();
-			player.QuestsCycle = 0;
 			player.ZenrariaInstagramm = false;
-			QuestManager.Instance.Date = DateTime.Now.Date.AddDays(-1); // the first quests of a day: the Commander's first
-			InProcessGame.Frames(0.5f);
+			InProcessGame.Frames(6f); // what another test left in the panel settles
 			SceneController.Instance.TouchEnabled = true;
 			if (!QuestControl.Instance.ContentVisible)
 			{
 				InProcessGame.Tap("QuestButton");
 			}
+			// New quests at any hour: none held and the hour not checked, as on a player's first start (the Commander's first).
+			QuestManager quests = QuestManager.Instance;
+			player.QuestsCycle = 0;
+			quests.Date = DateTime.Now.Date;
+			quests.Quests[0] = quests.Quests[1] = quests.Quests[2] = null;
+			typeof(QuestManager).GetField("_lastCheckedHour", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(quests, -1);
+			Until(() => QuestControl.Instance.GetComponentsInChildren<QuestControlItem>().Any(i => i.gameObject.activeInHierarchy && i.Quest != null && i.Quest == quests.Quests[0]), 10f);
 			InProcessGame.Frames(2f);
 			string screen = InProcessGame.Screen();
 			Assert.Contains("QUESTS", screen);
@@ -65,11 +70,16 @@ namespace Game.Tests
 			Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(screen, @"\n +\d+K* / \d+K*\n").Count);
 
 			int coins = player.StarCoins;
-			QuestControlItem commander = QuestControl.Instance.GetComponentsInChildren<QuestControlItem>().First(i => i.gameObject.activeInHierarchy && i.Quest != null && i.Quest.Data.Id == -1);
+			QuestControlItem commander = QuestControl.Instance.GetComponentsInChildren<QuestControlItem>().First(i => i.gameObject.activeInHierarchy && i.Quest == quests.Quests[0]);
+			System.IO.TextWriter console = Console.Out;
+			System.IO.StringWriter printed = new System.IO.StringWriter();
+			Console.SetOut(printed);
 			Assert.True(TouchScript.TouchManager.Tap(commander.transform.Find("Back").gameObject));
 			Until(() => player.StarCoins == coins + 5, 8f);
+			Console.SetOut(console);
+			Assert.Single(System.Text.RegularExpressions.Regex.Matches(printed.ToString(), @"\[Social\] placement=1")); // one tap opens the page once
 			Assert.Equal(coins + 5, player.StarCoins);
-			Assert.True(QuestManager.Instance.Quests[0].Completed);
+			Assert.True(quests.Quests[0].Completed);
 			Assert.Matches(@"Follow the Commander\n +COMPLETED", InProcessGame.Screen());
 		}
 

@@ -20,7 +20,7 @@ namespace Game.Tests
 			using (HostSession game = new HostSession())
 			{
 				string output = game.Play("wait 2", "tap Campaign", "wait 8", "back", "wait 2", "screen", "tap No", "wait 2", "screen",
-					"tap MenuButton", "wait 2", "tap Yes", "wait 4", "screen");
+					"tap MenuButton", "wait 2", "tap Yes", "wait 4", "screen", "pause", "resume", "tap ExitButton", "wait 4");
 				string[] screens = output.Split(new[] { "[MenuButton]" }, System.StringSplitOptions.None);
 				Assert.Equal(4, screens.Length);
 				Assert.Contains("Leave the game?", screens[0]);
@@ -29,6 +29,30 @@ namespace Game.Tests
 				Assert.Contains("[AgainButton]", screens[3]);
 				Assert.Contains("[ExitButton]", screens[3]);
 				Assert.DoesNotContain("[The Family]", screens[3]);
+				Assert.Contains("[Campaign]", game.Play("wait 3", "screen")); // the ended game, saved on the pause and left for the menu, is not resumed
+			}
+		}
+
+		[Fact]
+		public void QuestsShowAgainAfterARestart()
+		{
+			using (HostSession game = new HostSession())
+			{
+				game.Play("wait 2");
+				string file = Path.Combine(game.Data, "Hive", "player.dat");
+				Hive.XmlDataFactory.DataTree player = new Hive.XmlDataFactory.DataTree();
+				using (BinaryReader reader = new BinaryReader(File.OpenRead(file)))
+				{
+					player.Deserialize(reader);
+				}
+				player.SetBoolean("Player.IsQuestTutorial", false, true); // the quests' tutorial was seen
+				using (BinaryWriter writer = new BinaryWriter(File.Create(file)))
+				{
+					player.Serialize(writer);
+				}
+				string menu = game.Play("wait 4", "screen");
+				Assert.Contains("[QuestButton]", menu);
+				Assert.Contains("QUESTS", menu);
 			}
 		}
 

@@ -121,7 +121,7 @@ namespace Game.Tests
 			// Out of money: the offer to buy money asks coins, or a video while one is ready.
 			Player.Instance.VideoRewardContinue = true;
 			Audience(5, g => g.Money = -100000);
-			Assert.Contains("Watch a video to refill the treasury.\n+ 1.000.000\n[BuyButton]\n  50\n", InProcessGame.Screen());
+			Assert.Contains("Out of money? Refill the treasury.\n+ 1.000.000\n[BuyButton]\n  50\n", InProcessGame.Screen());
 			AdHelper.ReadyNextVideo();
 			Audience(5, g => g.Money = -100000);
 			Assert.Contains("[BuyButton]\n  Free\n", InProcessGame.Screen());

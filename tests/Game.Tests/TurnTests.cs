@@ -19,7 +19,7 @@ namespace Game.Tests
 		private static readonly string[] FirstTurn = { "wait 2", "tap Campaign", "wait 12", "tap Police", "wait 15", "screen", "tap NoButton", "wait 20", "screen", "tap ContinueButton", "wait 5", "screen" };
 
 		// Turn 2: the army; its answers wait for the consul tutorial, whose end promises the second-day advisers.
-		private static readonly string[] SecondTurn = { "tap Army", "wait 4", "tap NoButton", "wait 1", "screen", "tap ConsulButton", "wait 3", "screen", "tap CloseButton", "wait 2", "tap NoButton", "wait 20", "screen" };
+		private static readonly string[] SecondTurn = { "tap Army", "wait 1.5", "tap NoButton", "wait 1", "screen", "tap ConsulButton", "wait 3", "screen", "tap CloseButton", "wait 2", "tap NoButton", "wait 20", "screen" };
 
 		[Fact]
 		public void CampaignOpensTheAudienceWithMoneyCoinsAndTurns()
@@ -183,6 +183,24 @@ namespace Game.Tests
 				InProcessGame.Frames(5);
 			}
 			Assert.Equal(1, GameSession.Current.GemsCollected);
+
+			// Quitting on the question pays the star it shows; the resumed question shows it no more.
+			Ask("Army");
+			for (int i = 0; i < 3 && InProcessGame.Screen().Contains("New achievement!"); i++)
+			{
+				InProcessGame.Tap("CloseButton"); // an achievement that the money spent in other tests has gained
+				InProcessGame.Frames(2);
+			}
+			AskConsul();
+			bool onYes = ((QuestionControl)Gameplay.Instance.RootControl).GetComponentsInChildren<KSprite>().Single(s => s.name == "Star").transform.parent.name == "YesButton";
+			int before = Player.Instance.StarCoins;
+			GameSession.Current.Save();
+			GameSession.Current.Load();
+			InProcessGame.Frames(4);
+			Assert.Equal(before + 1, Player.Instance.StarCoins);
+			Assert.DoesNotContain(((QuestionControl)Gameplay.Instance.RootControl).GetComponentsInChildren<KSprite>(), s => s.name == "Star");
+			Reply(onYes);
+			Assert.Equal(before + 1, Player.Instance.StarCoins);
 		}
 
 		[Fact]
@@ -208,10 +226,14 @@ namespace Game.Tests
 			factions.Mafia.Reputation = 9;
 			int policeGold = Player.Instance.GetGoldCount(factions.Police);
 			int mafiaGold = Player.Instance.GetGoldCount(factions.Mafia);
+			session.RateItDelay = 1;
+			Player.Instance.IsApplicationRated = true;
 			ReportControl report = new GameObject("Report").AddComponent<ReportControl>();
 			report.transform.parent = Gameplay.Instance.transform;
 			report.Load(new Answer { Text = "", Mark = "", Reputation = new[] { 3, 2, 0, 0, 0, 2 } }, false);
 			InProcessGame.Frames(6);
+			Assert.Null(UnityEngine.Object.FindObjectOfType<RateItDialog>()); // two gold factions, but the game is rated already
+			Player.Instance.IsApplicationRated = false;
 			Assert.Equal(new[] { 13, 10, 7, 7, 7, 11 }, Enumerable.Range(0, 6).Select(i => factions[i].Reputation));
 			Assert.Equal(policeGold + 3, Player.Instance.GetGoldCount(factions.Police));
 			Assert.Equal(mafiaGold + 1, Player.Instance.GetGoldCount(factions.Mafia));

@@ -42,6 +42,7 @@ public class AppDelegate : AppDelegateBase
 
 		GameSession.Current = new GameSession();
 		GameSession.Current.Load();
+		QuestControl.Instance.TryShow();
 	}
 
 	public override void ApplicationBecomeActive()
@@ -61,7 +62,7 @@ public class AppDelegate : AppDelegateBase
 	{
 		Player.Instance.InGameTicks += Player.Instance.SafeUtcNow.Ticks - SessionTicks;
 		SessionTicks = Player.Instance.SafeUtcNow.Ticks;
-		if (GameSession.Current != null && GameSession.Current.State != GameSession.States.MainMenu)
+		if (GameSession.Current != null)
 		{
 			GameSession.Current.Save();
 		}

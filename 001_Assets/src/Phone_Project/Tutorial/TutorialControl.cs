@@ -88,6 +88,11 @@ public class TutorialControl : KGUI, IBackCatcher {
     public Queue<Data> Steps = new Queue<Data>();
 
     public void AddStep(string text, AudioClip voice = null, Action callBack = null, Vector3? handTarget = null, bool flipHand = false, bool lockHand = false) {
+        if (_destroying) {
+            _instance = null;
+            Instance.AddStep(text, voice, callBack, handTarget, flipHand, lockHand);
+            return;
+        }
         Steps.Enqueue(new Data { Text = text, Voice = voice, Hand = handTarget, FlipHand = flipHand, CallBack = callBack, LockHand = lockHand});
         if (!_isLoaded) {
             Load(Steps.Dequeue());

@@ -187,9 +187,12 @@ public class QuestControlItem : KGUI
 
 			if (Quest.Data.Id < 0)
 			{
-				_back.gameObject.AddComponent<BoxCollider2D>();
-				_tap = _back.gameObject.AddComponent<TapGesture>();
-				_tap.Tapped += OnTap;
+				if (!_tap)
+				{
+					_back.gameObject.AddComponent<BoxCollider2D>();
+					_tap = _back.gameObject.AddComponent<TapGesture>();
+					_tap.Tapped += OnTap;
+				}
 
 				_counterText.transform.Translate(5, 0, 0);
 				UpdateProgressPicture();

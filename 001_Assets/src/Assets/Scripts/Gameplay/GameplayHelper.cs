@@ -94,7 +94,11 @@ public static class GameplayHelper
 			if (isPlague)
 				CreateReport().LoadPlague();
 			else
+			{
+				if (GameSession.Current.OilLastPayment >= 0)
+					Gameplay.Instance.OilButton.DestroyDerricks();
 				CreateReport().LoadCataclysm();
+			}
 		};
 		ShowDialog(isPlague ? Dialogs.PlagueDialog(onClose) : Dialogs.CataclysmDialog(onClose));
 	}

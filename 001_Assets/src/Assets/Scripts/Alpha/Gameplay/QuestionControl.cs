@@ -276,7 +276,7 @@ public class QuestionControl : KText, IGameState
 	/// </summary>
 	private void LoadStar()
 	{
-		if (_star != null || _starPosition == byte.MaxValue || Player.Instance.ConsulTutorial)
+		if (_star != null || _starPosition == byte.MaxValue || _starPosition == 0 || Player.Instance.ConsulTutorial)
 			return;
 
 		_star = new GameObject("Star").AddComponent<KSprite>();
@@ -746,8 +746,6 @@ public class QuestionControl : KText, IGameState
 		GameSession.Current.AddValue("Faction", (_target as Faction).Id);
 		GameSession.Current.AddValue("Question", _question.Id);
 		GameSession.Current.AddValue("Consul", _isActiveConsul);
-		GameSession.Current.AddValue("Coin", _starPosition);
-
 		if (_star != null)
 		{
 			Player.Instance.StarCoins++;
@@ -755,6 +753,7 @@ public class QuestionControl : KText, IGameState
 			_star = null;
 			_starPosition = 0;
 		}
+		GameSession.Current.AddValue("Coin", _starPosition);
 	}
 
 	/// <summary>

@@ -361,7 +361,7 @@ public class ReportControl : KGUI, IGameState
       IsLocked = false;
     }
 
-    if (--GameSession.Current.RateItDelay <= 0 && goldFactions >= 2)
+    if (--GameSession.Current.RateItDelay <= 0 && goldFactions >= 2 && !Alpha.Player.Instance.IsApplicationRated)
     {
       GameSession.Current.RateItDelay = 10;
       SceneController.Instance.DialogsPool.ShowDialog(RateItDialog.Show());
