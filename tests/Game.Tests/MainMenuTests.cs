@@ -43,12 +43,14 @@ namespace Game.Tests
 				Assert.Contains("Player.MusicEnabled\u0005False", File.ReadAllText(player));
 				Assert.Contains("Player.SxfEnabled\u0005False", File.ReadAllText(player));
 
-				// The restart comes back in Russian and muted; sound switched on again is kept, music stays off.
-				string second = game.Play("wait 2", "screen", "tap OptionsButton", "wait 2", "tap SFX", "wait 1");
+				// The restart comes back in Russian and muted; sound switched on again is kept, music stays off; German is offered too.
+				string second = game.Play("wait 2", "screen", "tap OptionsButton", "wait 2", "tap SFX", "wait 1", "tap de", "wait 1", "screen");
 				Assert.Contains("Играть", second);
+				Assert.Contains("EINSTELLUNGEN", second);
 				Assert.Contains("Player.SxfEnabled\u0004True", File.ReadAllText(player));
 				Assert.Contains("Player.MusicEnabled\u0005False", File.ReadAllText(player));
 				Assert.DoesNotContain("Exception", game.Errors);
+				Assert.DoesNotContain("Language not available", game.Errors);
 			}
 		}
 
