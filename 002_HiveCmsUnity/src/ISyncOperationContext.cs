@@ -1,9 +1,9 @@
 namespace Hive.GameCenter
 {
-	public interface ISyncOperationContext
-	{
-		SyncOperationData<GcAchievement> Achievements { get; }
-		SyncOperationData<GcLeaderboard> Leaderboards { get; }
-		bool NeedToProcess { get; }
-	}
+   public interface ISyncOperationContext
+   {
+      SyncOperationData<GcAchievement> Achievements { get; }
+      SyncOperationData<GcLeaderboard> Leaderboards { get; }
+      bool NeedToProcess { get; }
+   }
 }

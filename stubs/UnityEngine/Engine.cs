@@ -64,7 +64,6 @@ namespace UnityEngine
 			foreach (MonoBehaviour b in Behaviours())
 				if (b._awoken && b.gameObject.activeInHierarchy)
 					Send(b, "OnApplicationQuit");
-			PlayerPrefs.Save();
 		}
 
 		static MonoBehaviour[] Behaviours()

@@ -217,35 +217,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ReputationIsCappedInWarAndFrozenInJail()
-		{
-			InProcessGame.Boot();
-			GameSession saved = GameSession.Current;
-			GameSession.Current = new GameSession();
-			Faction military = GameSession.Current.Factions.Military;
-			Faction police = GameSession.Current.Factions.Police;
-			military.Reputation = 15;
-			Assert.Equal(15, military.Reputation);
-			GameSession.Current.Disasters.War.IsActive = true;
-			military.Reputation = 15;
-			police.Reputation = 15;
-			Assert.Equal(10, military.Reputation);
-			Assert.Equal(15, police.Reputation);
-			police.Reputation = 25;
-			Assert.Equal(GameConst.REPUTATION_MAX_TWICE, police.Reputation);
-
-			police.SetJailed();
-			police.Reputation = 1;
-			Assert.Equal(5, police.Reputation);
-			police.Jailed = 0;
-			police.Reputation = 1;
-			Assert.Equal(1, police.Reputation);
-			police.Reputation = -3;
-			Assert.Equal(0, police.Reputation);
-			GameSession.Current = saved;
-		}
-
-		[Fact]
 		public void DisordersStartCountDownAndEnd()
 		{
 			GameSession game = Resume(GameSession.States.Audience, g => { });

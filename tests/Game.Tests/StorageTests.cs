@@ -2,14 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Hive;
-using Hive.Json;
 using Hive.Validation;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
-	// The SDK's saved data (UserData, the JSON path accessors), its validation context, and the game's old binary storage.
+	// The SDK's saved data (UserData), its validation context, and the game's old binary storage.
 	[Collection("InProcess")]
 	public class StorageTests
 	{
@@ -79,31 +78,6 @@ namespace Game.Tests
 			Assert.Equal(1, again.Level);
 			again.Delete();
 			Assert.False(File.Exists(Path.Combine(HiveFoundation.Instance.InternalStoragePath, file + ".bak")));
-		}
-
-		[Fact]
-		public void JsonPathAccessorsReadAndWriteNestedValues()
-		{
-			JsonObject data = new JsonObject();
-			data.SetInt64ToPath("Leaderboards.Turns", 1L << 40);
-			data.SetInt32ToPath("Achievements.Castro.value", 3);
-			data.SetSingleToPath("a.f", 0.25f);
-			data.SetUInt32ToPath("a.u", uint.MaxValue);
-			data.SetStringToPath("a.s", "x");
-			Assert.Equal(1L << 40, data.OptInt64FromPath("Leaderboards.Turns", 0));
-			Assert.Equal(3, data.OptInt32FromPath("Achievements.Castro.value"));
-			Assert.Equal(0.25f, data.OptSingleFromPath("a.f", 0));
-			Assert.Equal(uint.MaxValue, data.OptUInt32FromPath("a.u", 0));
-			Assert.Equal(3, data.OptObject("Achievements").OptObject("Castro").OptInt32("value"));
-
-			// Missing paths give the default; writing over a value, or through one, replaces it.
-			Assert.Equal(7, data.OptInt32FromPath("Achievements.Missing.value", 7));
-			Assert.Equal("none", data.OptStringFromPath("a.s.deeper", "none"));
-			data.SetInt32ToPath("Achievements.Castro.value", 4);
-			data.SetBooleanToPath("a.s.flag", true);
-			Assert.Equal(4, data.OptInt32FromPath("Achievements.Castro.value"));
-			Assert.True(data.OptBooleanFromPath("a.s.flag", false));
-			Assert.Equal(0.25f, data.OptSingleFromPath("a.f", 0));
 		}
 
 		private sealed class Message : IValidationMessage

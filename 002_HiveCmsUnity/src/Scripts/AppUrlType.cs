@@ -1,8 +1,8 @@
 // Which page of an application a link points to.
 public enum AppUrlType
 {
-	PlatformDefault,
-	Undefined,
-	Distribution,
-	MyMajestyPromo
+    PlatformDefault,
+    Undefined,
+    Distribution,
+    MyMajestyPromo
 }

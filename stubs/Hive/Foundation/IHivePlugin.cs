@@ -3,7 +3,6 @@ namespace Hive
 {
 	public interface IHivePlugin
 	{
-		string Name { get; }
 		void Run();
 	}
 }

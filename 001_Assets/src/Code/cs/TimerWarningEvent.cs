@@ -1,9 +1,9 @@
 public class TimerWarningEvent : GameEvent
 {
-	public int Seconds;
+    public int Seconds;
 
-	public TimerWarningEvent(int seconds)
-	{
-		Seconds = seconds;
-	}
+    public TimerWarningEvent(int seconds)
+    {
+        Seconds = seconds;
+    }
 }

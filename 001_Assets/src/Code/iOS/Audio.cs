@@ -1,4 +1,4 @@
 public static class Audio
 {
-	public const string FlipSfx = "Audio/SFX/ui_flip";
+    public const string FlipSfx = "Audio/SFX/ui_flip";
 }

@@ -5,30 +5,30 @@ using UnityEngine;
 // (Gameplay offers the free money for a video on its TapGesture).
 public class AdsPlane : MonoBehaviour
 {
-	private const float SPEED = 150f;
+    private const float SPEED = 150f;
 
-	public TapGesture TapGesture;
+    public TapGesture TapGesture;
 
-	private void Awake()
-	{
-		// An instance copied from a prefab that has already been built keeps the prefab's parts.
-		TapGesture = GetComponent<TapGesture>();
-		if (TapGesture != null)
-			return;
+    private void Awake()
+    {
+        // An instance copied from a prefab that has already been built keeps the prefab's parts.
+        TapGesture = GetComponent<TapGesture>();
+        if (TapGesture != null)
+            return;
 
-		var sprite = new GameObject("Sprite").AddComponent<KSprite>();
-		sprite.transform.parent = transform;
-		sprite.Load("Atlases/Gameplay/Gameplay", "Plane");
+        var sprite = new GameObject("Sprite").AddComponent<KSprite>();
+        sprite.transform.parent = transform;
+        sprite.Load("Atlases/Gameplay/Gameplay", "Plane");
 
-		gameObject.AddComponent<BoxCollider2D>();
-		TapGesture = gameObject.AddComponent<TapGesture>();
-	}
+        gameObject.AddComponent<BoxCollider2D>();
+        TapGesture = gameObject.AddComponent<TapGesture>();
+    }
 
-	private void Update()
-	{
-		transform.Translate(-SPEED * Time.deltaTime, 0, 0);
+    private void Update()
+    {
+        transform.Translate(-SPEED * Time.deltaTime, 0, 0);
 
-		if (transform.position.x < DScreen.ZeroPoint.x - 200)
-			Destroy(gameObject);
-	}
+        if (transform.position.x < DScreen.ZeroPoint.x - 200)
+            Destroy(gameObject);
+    }
 }

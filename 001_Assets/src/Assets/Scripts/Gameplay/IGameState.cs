@@ -1,5 +1,5 @@
 public interface IGameState
 {
-	void SaveState(GameSession session);
-	void LoadState(GameSession session);
+    void SaveState(GameSession session);
+    void LoadState(GameSession session);
 }

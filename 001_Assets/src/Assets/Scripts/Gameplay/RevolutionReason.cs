@@ -1,8 +1,8 @@
 public enum RevolutionReason
 {
-	AssassinationAttempt,
-	RedZone,
-	WarLost,
-	NotEnoughMoney,
-	TooPowerfullFaction
+    AssassinationAttempt,
+    RedZone,
+    WarLost,
+    NotEnoughMoney,
+    TooPowerfullFaction
 }

@@ -1,7 +1,5 @@
-namespace Hive.Cms.Api
-{
-	public interface IHiveCmsClient
-	{
+namespace Hive.Cms.Api {
+	public interface IHiveCmsClient {
 		IServicesDataRequest CreateServicesDataRequest();
 		IServicesDataVersionRequest CreateServicesDataVersionRequest();
 	}

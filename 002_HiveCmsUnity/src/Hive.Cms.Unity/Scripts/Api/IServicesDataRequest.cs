@@ -1,9 +1,7 @@
 using Hive.Json;
 
-namespace Hive.Cms.Api
-{
-	public interface IServicesDataRequest : IApiRequest
-	{
+namespace Hive.Cms.Api {
+	public interface IServicesDataRequest : IApiRequest {
 		int ServicesDataVersion { get; }
 		void AddServiceVersion(string serviceId, int version);
 		JsonObject GetServicesData();

@@ -1,7 +1,5 @@
-namespace Hive.Cms.Api
-{
-	public interface IServicesDataVersionRequest : IApiRequest
-	{
+namespace Hive.Cms.Api {
+	public interface IServicesDataVersionRequest : IApiRequest {
 		int ServicesDataVersion { get; }
 	}
 }

@@ -1,10 +1,8 @@
 using System.Collections;
 using Hive.Json;
 
-namespace Hive.Cms
-{
-	public abstract class HiveCmsService
-	{
+namespace Hive.Cms {
+	public abstract class HiveCmsService {
 		public abstract string ServiceIdentifier { get; }
 
 		// Data kept from the last update (empty on the first start); "@v" holds its version.
@@ -13,12 +11,10 @@ namespace Hive.Cms
 		// Newer data fetched at this start; set before ProcessUpdate.
 		public JsonObject RemoteData { get; internal set; }
 
-		protected internal virtual void Configure()
-		{
+		protected internal virtual void Configure() {
 		}
 
-		protected internal virtual IEnumerator ProcessUpdate(IServiceUpdaterContext context)
-		{
+		protected internal virtual IEnumerator ProcessUpdate(IServiceUpdaterContext context) {
 			return null;
 		}
 	}

@@ -1,6 +1,4 @@
-namespace Hive.Cms
-{
-	public interface IServiceUpdaterContext
-	{
+namespace Hive.Cms {
+	public interface IServiceUpdaterContext {
 	}
 }

@@ -1,4 +1,4 @@
 namespace Hive.GameCenter
 {
-	public delegate void AchievementEventHandler(GcAchievement achievement, DataSource source);
+    public delegate void AchievementEventHandler(GcAchievement achievement, DataSource source);
 }

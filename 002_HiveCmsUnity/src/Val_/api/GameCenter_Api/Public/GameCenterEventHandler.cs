@@ -1,4 +1,4 @@
 namespace Hive.GameCenter
 {
-	public delegate void GameCenterEventHandler(object sender, GameCenterEventArgs e);
+    public delegate void GameCenterEventHandler(object sender, GameCenterEventArgs e);
 }

@@ -1,13 +1,13 @@
 namespace Hive.GameCenter
 {
-	public enum GameCenterResultCodes
-	{
-		None,
-		Ok,
-		Failed,
-		Busy,
-		NotSupported,
-		NotAuthenticatedException,
-		UnknownException
-	}
+    public enum GameCenterResultCodes
+    {
+        None,
+        Ok,
+        Failed,
+        Busy,
+        NotSupported,
+        NotAuthenticatedException,
+        UnknownException
+    }
 }

@@ -1,4 +1,4 @@
 namespace Hive.GameCenter
 {
-	public delegate void LeaderboardEventHandler(GcLeaderboard leaderboard, DataSource source);
+    public delegate void LeaderboardEventHandler(GcLeaderboard leaderboard, DataSource source);
 }

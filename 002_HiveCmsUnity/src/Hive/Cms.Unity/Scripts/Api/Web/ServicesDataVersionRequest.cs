@@ -3,38 +3,30 @@ using Hive.Json;
 using UnityEngine;
 using UnityEngine.Networking;
 
-namespace Hive.Cms.Api.Web
-{
-	partial class ServicesDataVersionRequest
-	{
+namespace Hive.Cms.Api.Web {
+	partial class ServicesDataVersionRequest {
 		private string _endpoint;
 		private string _applicationId;
 		private string _applicationKey;
 		private int _servicesDataVersion;
 
-		internal ServicesDataVersionRequest(string endpoint, string applicationId, string applicationKey) : this(endpoint)
-		{
+		internal ServicesDataVersionRequest(string endpoint, string applicationId, string applicationKey) : this(endpoint) {
 			_applicationId = applicationId;
 			_applicationKey = applicationKey;
 		}
 
-		public int ServicesDataVersion
-		{
+		public int ServicesDataVersion {
 			get { return _servicesDataVersion; }
 		}
 
 		// The answer of a finished request as the legacy backend rates it; disposes the request.
-		internal static ApiResultCode Parse(UnityWebRequest req, out JsonNode json)
-		{
+		internal static ApiResultCode Parse(UnityWebRequest req, out JsonNode json) {
 			json = null;
 			var rc = ApiResultCode.Ok;
-			if (req.isNetworkError)
-			{
+			if (req.isNetworkError) {
 				Debug.LogErrorFormat("Failed to fetch services data. {0}", req.error);
 				rc = ApiResultCode.UnknownError;
-			}
-			else if (req.responseCode != 200 || !JsonNode.TryParseJsonString(req.downloadHandler.text, out json))
-			{
+			} else if (req.responseCode != 200 || !JsonNode.TryParseJsonString(req.downloadHandler.text, out json)) {
 				rc = ApiResultCode.FailedToParse;
 			}
 
@@ -42,23 +34,19 @@ namespace Hive.Cms.Api.Web
 			return rc;
 		}
 
-		public override IEnumerator Send()
-		{
+		public override IEnumerator Send() {
 			var req = ServicesDataRequest.Get(_endpoint + "/packages.json", _applicationId, _applicationKey);
 			yield return req.SendWebRequest();
 
 			JsonNode json;
 			var rc = Parse(req, out json);
-			if (rc == ApiResultCode.Ok && json.AsArray == null)
-			{
+			if (rc == ApiResultCode.Ok && json.AsArray == null) {
 				rc = ApiResultCode.UnexpectedResponse;
 			}
 
-			if (rc == ApiResultCode.Ok)
-			{
+			if (rc == ApiResultCode.Ok) {
 				_servicesDataVersion = 0;
-				foreach (JsonNode node in json.AsArray)
-				{
+				foreach (JsonNode node in json.AsArray) {
 					_servicesDataVersion += node.GetInt32("rv");
 				}
 			}

@@ -2,8 +2,8 @@ using System.Collections.Generic;
 
 namespace Hive.Validation
 {
-	public interface IValidationContext
-	{
-		List<IValidationMessage> Messages { get; }
-	}
+    public interface IValidationContext
+    {
+        List<IValidationMessage> Messages { get; }
+    }
 }

@@ -1,8 +1,8 @@
 namespace Hive.Validation
 {
-	public interface IValidationMessage
-	{
-		ValidationResult ValidationResult { get; }
-		string Text { get; }
-	}
+    public interface IValidationMessage
+    {
+        ValidationResult ValidationResult { get; }
+        string Text { get; }
+    }
 }

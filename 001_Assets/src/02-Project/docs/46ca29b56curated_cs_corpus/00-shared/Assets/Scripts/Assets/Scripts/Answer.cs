@@ -1,7 +1,7 @@
 public struct Answer
 {
-	public string Text;
-	public string Mark;
-	public int Cost;
-	public int[] Reputation;
+    public string Text;
+    public string Mark;
+    public int Cost;
+    public int[] Reputation;
 }

@@ -1,15 +1,15 @@
 public class Question
 {
-	public enum Types
-	{
-		Audience,
-		Plot
-	}
+    public enum Types
+    {
+        Audience,
+        Plot
+    }
 
-	public int Id;
-	public string Text;
-	public int FactionId;
-	public Types Type;
-	public Answer Positive;
-	public Answer Negative;
+    public int Id;
+    public string Text;
+    public int FactionId;
+    public Types Type;
+    public Answer Positive;
+    public Answer Negative;
 }
