@@ -44,6 +44,16 @@ namespace Game.Tests
 		{
 			return Program.Screen();
 		}
+
+		// Closes the "New achievement!" dialogs that what this and other tests did has gained.
+		public static void CloseAchievements()
+		{
+			for (int i = 0; i < 3 && Screen().Contains("New achievement!"); i++)
+			{
+				Tap("CloseButton");
+				Frames(2);
+			}
+		}
 	}
 
 	[CollectionDefinition("InProcess", DisableParallelization = true)]

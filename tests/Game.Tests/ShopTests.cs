@@ -107,11 +107,7 @@ namespace Game.Tests
 			money = GameSession.Current.Money;
 			Assert.True(TouchManager.Tap(UnityEngine.Object.FindObjectOfType<AdsPlane>().gameObject));
 			InProcessGame.Frames(2);
-			for (int i = 0; i < 3 && InProcessGame.Screen().Contains("New achievement!"); i++)
-			{
-				InProcessGame.Tap("CloseButton");
-				InProcessGame.Frames(2);
-			}
+			InProcessGame.CloseAchievements();
 			Assert.Contains("Air drop", InProcessGame.Screen());
 			InProcessGame.Tap("YesButton");
 			InProcessGame.Frames(3);

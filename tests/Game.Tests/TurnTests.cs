@@ -186,11 +186,7 @@ namespace Game.Tests
 
 			// Quitting on the question pays the star it shows; the resumed question shows it no more.
 			Ask("Army");
-			for (int i = 0; i < 3 && InProcessGame.Screen().Contains("New achievement!"); i++)
-			{
-				InProcessGame.Tap("CloseButton"); // an achievement that the money spent in other tests has gained
-				InProcessGame.Frames(2);
-			}
+			InProcessGame.CloseAchievements();
 			AskConsul();
 			bool onYes = ((QuestionControl)Gameplay.Instance.RootControl).GetComponentsInChildren<KSprite>().Single(s => s.name == "Star").transform.parent.name == "YesButton";
 			int before = Player.Instance.StarCoins;
