@@ -122,7 +122,7 @@ public static class Program
 				case "tap": Touch(output, arg, TouchManager.Tap); break;
 				case "press": Touch(output, arg, TouchManager.Press); break;
 				case "release": Touch(output, arg, TouchManager.Release); break;
-				case "pan": Pan(output, arg.Split(' ')); break;
+				case "pan": Pan(output, arg.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)); break;
 				case "back": Engine.PressKey(KeyCode.Escape); Frames(FRAME); break;
 				case "wait": Frames(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture)); break;
 				case "screen": output.Write(Screen()); break;
@@ -189,10 +189,11 @@ public static class Program
 		}
 		TextLabel label = node.GetComponent<TextLabel>();
 		bool tappable = node.GetComponent<Gesture>() != null;
-		if (tappable || (label != null && label.enabled && !string.IsNullOrEmpty(label.Text)))
+		bool shown = label != null && label.enabled && !string.IsNullOrEmpty(label.Text);
+		if (tappable || shown)
 		{
 			text.Append(' ', depth * 2);
-			text.AppendLine(tappable ? "[" + node.name + "]" + (label != null ? " " + label.Text : string.Empty) : label.Text.Replace("\n", " "));
+			text.AppendLine(tappable ? "[" + node.name + "]" + (shown ? " " + label.Text.Replace("\n", " ") : string.Empty) : label.Text.Replace("\n", " "));
 			depth++;
 		}
 		for (int i = 0; i < node.childCount; i++)

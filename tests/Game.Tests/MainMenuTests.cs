@@ -124,9 +124,9 @@ namespace Game.Tests
 		{
 			using (HostSession game = new HostSession())
 			{
-				// One answered audience, the next turn, then leaving the game; the longest rule is the turn it ended on.
+				// One answered audience, the next turn, then leaving the game; the longest rule is the turn it ended on. The pan is typed with two spaces.
 				string output = game.Play("wait 2", "tap Campaign", "wait 6", "tap Army", "wait 3", "tap YesButton", "wait 4", "tap ContinueButton", "wait 4",
-					"tap MenuButton", "wait 2", "tap Yes", "wait 6", "tap ExitButton", "wait 4", "tap StatisticButton", "wait 2", "screen", "pan Scroll 0 60", "wait 3", "screen");
+					"tap MenuButton", "wait 2", "tap Yes", "wait 6", "tap ExitButton", "wait 4", "tap StatisticButton", "wait 2", "screen", "pan Scroll  0 60", "wait 3", "screen");
 				output = output.Replace("\r", "");
 				Assert.Contains("STATISTICS", output);
 				Assert.Contains("  1\n    Turns\n  2\n    Longest rule\n", output);

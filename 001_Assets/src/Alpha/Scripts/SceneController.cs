@@ -34,7 +34,10 @@ namespace Alpha
 					{
 						GameObject obj = Instantiate(Resources.Load<GameObject>("Prefabs/tk2dCamera"));
 						_instance = obj.GetComponent<SceneController>();						
-						_instance.Init();
+						if (!_instance._inited)
+						{
+							_instance.Init();
+						}
 					}
 				}
 				return _instance;
@@ -82,7 +85,7 @@ namespace Alpha
 			}
 		}
 
-		private void OnDestory()
+		private void OnDestroy()
 		{
 			if (this == _instance)
 			{

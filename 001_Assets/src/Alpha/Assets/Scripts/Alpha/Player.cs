@@ -170,7 +170,7 @@ namespace Alpha
 			set
 {
 				this.dirty |= this._consul != value;
-				if (this.dirty)
+				if (this._consul != value)
 				{
 					Events.Instance.Raise(new ConsulChangedEvent(value));
 					this._consul = value;
@@ -194,7 +194,7 @@ namespace Alpha
 			set
 {
 				this.dirty |= this._starCoins != value;
-				if (this.dirty)
+				if (this._starCoins != value)
 				{
 					Events.Instance.Raise(new CoinsChangedEvent(value));
 					this._starCoins = value;
@@ -310,6 +310,8 @@ namespace Alpha
 				this._advicesBonusTime = value;
 				if (value == null)
 				{
+					this.DataRoot.SetInt64("Player.AdvicesBonusTime", 0L, true);
+					this.dirty = true;
 					return;
 				}
 				this.DataRoot.SetInt64("Player.AdvicesBonusTime", value.Value.Ticks, true);
@@ -820,6 +822,7 @@ namespace Alpha
 				AchievementProgress.IncreaseBy("AllGold", 1);
 			}
 			this.DataRoot.SetBoolean(string.Format("Stats.{0}.WasGold", faction.KeyName), true, true);
+			this.dirty = true;
 		}
 
 		public void SetWasRed(Faction faction)
@@ -829,6 +832,7 @@ namespace Alpha
 				AchievementProgress.IncreaseBy("Hitler", 1);
 			}
 			this.DataRoot.SetBoolean(string.Format("Stats.{0}.WasRed", faction.KeyName), true, true);
+			this.dirty = true;
 		}
 
 		public int OilDerricks
