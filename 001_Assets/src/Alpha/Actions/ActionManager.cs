@@ -29,7 +29,7 @@ namespace Alpha
 				{
 					continue;
 				}
-				var obj = action.Target as Object;
+				var obj = action.Target is ActionTransformTarget ? ((ActionTransformTarget)action.Target).Transform : action.Target as Object;
 				if (!ReferenceEquals(obj, null) && obj == null)
 				{
 					_actions.Remove(action);

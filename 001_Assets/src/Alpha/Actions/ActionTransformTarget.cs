@@ -16,6 +16,11 @@ namespace Alpha
 			_localMode = localMode;
 		}
 
+		public Transform Transform
+		{
+			get { return _transform; }
+		}
+
 		public virtual Color Color { get; set; }
 
 		public Vector3 Position

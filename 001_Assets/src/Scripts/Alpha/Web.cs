@@ -29,6 +29,7 @@ namespace Alpha
 			var req = new WWW (url);
 			yield return req;
 			var res = req.text == String.Empty ? null : req.text;
+			req.Dispose();
 			if (callBack != null)
 			{
 				callBack (res);
