@@ -12,7 +12,9 @@ using UnityEngine;
         /// </summary>
         public static void CardFlip(this IActionTarget target, float delay = 0, System.Action callBack = null, System.Action action = null)
         {
-			target.RunAction(new ActionEaseExponentialIn(new ActionColorTo(new Color(target.Color.r, target.Color.g, target.Color.b, 0), 0.7f)));
+			target.RunAction(new ActionSequence(
+				new ActionDelay(delay),
+				new ActionEaseExponentialIn(new ActionColorTo(new Color(target.Color.r, target.Color.g, target.Color.b, 0), 0.7f))));
 			target.RunAction(new ActionSequence(
 				new ActionDelay(delay),
 				new ActionEaseExponentialInOut(new ActionPositionTo(DScreen.Center + new Vector3(0, (100 - 25), 0), 0.7f))));
@@ -47,7 +49,12 @@ using UnityEngine;
                     new ActionUnion(
                         new ActionRotateBy(new Vector3(0, 0, 45f), 0.7f),
                         new ActionOpacityTo(1, 0.7f),
-                        new ActionPositionBy(0, 70, 0, 0.7f)))));
+                        new ActionPositionBy(0, 70, 0, 0.7f))),
+                new ActionCallFunc((arg) =>
+                {
+                    if (callback != null)
+                        callback();
+                })));
         }
 
         #endregion
@@ -437,7 +444,8 @@ using UnityEngine;
         {
             target.RunAction(new ActionSequence(
                 new ActionEaseExponentialOut(new ActionPositionTo(Vector3.Lerp(target.Position, collapsePoint, 0.3f), 2.0f)),
-                new ActionEaseExponentialOut(new ActionPositionRandom(collapsePoint, 300, 100, 1.0f))));
+                new ActionEaseExponentialOut(new ActionPositionRandom(collapsePoint, 300, 100, 1.0f)),
+                new ActionCallFunc(fu => { if(callBack != null) callBack(); })));
             target.RunAction(new ActionSequence(
                 new ActionEaseExponentialOut(new ActionRotateBy(new Vector3(0, 0, Help.Random.Next(-45, 45)), 2.0f)),
                 new ActionEaseExponentialOut(new ActionRotateBy(new Vector3(0, 0, Help.Random.Next(-90, 90)), 1.0f))));

@@ -83,6 +83,7 @@ public class StackPanel : KGUI
             return;
         if(_childs.Count == 2) // Sort second object to top or left position
         {
+            _childs[0].transform.localPosition = _childs[1].transform.localPosition = Vector3.zero;
             if(!Horizontal)
             {
                 _childs[0].transform.Translate(0, (_childs[1].Size.y + Offset) * 0.5f, 0);
@@ -106,7 +107,7 @@ public class StackPanel : KGUI
         }
         else
         {
-            _childs[0].transform.Translate((_childs[0].Size.x - Size.x) * 0.5f - Margin, 0, 0);        
+            _childs[0].transform.Translate((_childs[0].Size.x - Size.x) * 0.5f + Margin, 0, 0);        
             for(int i = 1; i < _childs.Count; ++i)
                 _childs[i].transform.localPosition = new Vector3(_childs[i - 1].transform.localPosition.x + ((_childs[i - 1].Size.x + _childs[i].Size.x) * 0.5f + Offset), 0, ZOffset * i);
         }

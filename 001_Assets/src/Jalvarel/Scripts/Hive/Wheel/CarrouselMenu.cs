@@ -148,7 +148,8 @@ public class CarrouselMenu : KGUI
 		SetPositions();
 		Sort();
 		UpdateChilds();
-		UpdateCollider();
+		if(RightCollider != null && LeftCollider != null)
+			UpdateCollider();
 	}
 
     public override int Layer
@@ -187,6 +188,7 @@ public class CarrouselMenu : KGUI
 
                 if(_snaping != null)
                     StopCoroutine(_snaping);
+                _snaping = null;
                 break;
             case Gesture.GestureState.Changed:
                 Scroll(CorrectDelta(delta));
@@ -205,7 +207,7 @@ public class CarrouselMenu : KGUI
         var rTap = RightCollider.gameObject.AddComponent<TapGesture>();
         rTap.StateChanged += (sender, args) =>
         {
-            if(UserInteractive && TapEnabled && rTap.State == Gesture.GestureState.Ended && _snaping == null)
+            if(UserInteractive && TapEnabled && rTap.State == Gesture.GestureState.Ended && _snaping == null && _childs.Count > 0)
             {
                 _snaping = StartCoroutine(Snap(_selectedIndex == _childs.Count - 1 ? 0 : _selectedIndex + 1, TapSwitchSpeed));
             }
@@ -214,7 +216,7 @@ public class CarrouselMenu : KGUI
         var lTap = LeftCollider.gameObject.AddComponent<TapGesture>();
         lTap.StateChanged += (sender, args) =>
         {
-            if(UserInteractive && TapEnabled && lTap.State == Gesture.GestureState.Ended && _snaping == null)
+            if(UserInteractive && TapEnabled && lTap.State == Gesture.GestureState.Ended && _snaping == null && _childs.Count > 0)
             {
                 _snaping = StartCoroutine(Snap(_selectedIndex == 0 ? _childs.Count - 1 : _selectedIndex - 1, TapSwitchSpeed));
             }
@@ -282,7 +284,7 @@ public class CarrouselMenu : KGUI
 		{
 			if(_childs[i] == element)
 			{
-				position = transform.position.x + _positions[i];
+				position = (Orientation == ScrollOrientation.Vertical ? transform.position.y : transform.position.x) + _positions[i];
 				return true;
 			}
 		}
@@ -295,7 +297,7 @@ public class CarrouselMenu : KGUI
 	{
 		if(idx >= 0 && idx < _positions.Count)
 		{
-			position = transform.position.x + _positions[idx];
+			position = (Orientation == ScrollOrientation.Vertical ? transform.position.y : transform.position.x) + _positions[idx];
 			return true;
 		}
 		
@@ -526,6 +528,10 @@ public class CarrouselMenu : KGUI
 	
 	public void SnapTo(int i, float time, Action callback = null)
 	{
+		if(_momentum != null)
+			StopCoroutine(_momentum);
+		if(_snaping != null)
+			StopCoroutine(_snaping);
 		_snaping = StartCoroutine(Snap(i, Mathf.Abs(_positions[i]) / time, callback));
 	}
 
