@@ -217,6 +217,17 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void RussianCountsPastAHundredTakeTheirPluralForm()
+		{
+			InProcessGame.Boot();
+			string language = Player.Instance.Language;
+			Player.Instance.Language = "ru-RU";
+			string[] forms = Array.ConvertAll(new[] { 111, 114, 121, 122, 211 }, n => LangLibrary.GetNumeral(n, "Share.Result"));
+			Player.Instance.Language = language;
+			Assert.Equal(Array.ConvertAll(new[] { "Many", "Many", "One", "Few", "Many" }, f => LangLibrary.GetText("Share.Result" + f)), forms);
+		}
+
+		[Fact]
 		public void DisordersStartCountDownAndEnd()
 		{
 			GameSession game = Resume(GameSession.States.Audience, g => { });

@@ -112,7 +112,10 @@ namespace Game.Tests
 			Tap("OptionsButton");
 			Assert.True(TouchManager.Tap(Named("RestoreButton").First()));
 			Assert.Contains("Please wait", InProcessGame.Screen());
+			Sprite dot = (Sprite)typeof(UIWaitingIndicator).GetField("_dotSprite", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(UnityEngine.Object.FindObjectOfType<UIWaitingIndicator>());
+			Assert.True(dot != null);
 			InProcessGame.Frames(1);
+			Assert.True(dot == null); // the wait's dot sprite goes with it
 			string screen = InProcessGame.Screen();
 			Assert.DoesNotContain("Please wait", screen);
 			Assert.Contains("restore purchases", screen);
@@ -174,6 +177,13 @@ namespace Game.Tests
 				open[0].Value = open[0].MaxValue + 1;
 				open[1].Value = open[1].MaxValue;
 				InProcessGame.Frames(2);
+				SocialButton share = UnityEngine.Object.FindObjectOfType<SocialButton>();
+				share.Waiting = true; // the wait switched off and on again within a frame shows
+				share.Waiting = false;
+				share.Waiting = true;
+				InProcessGame.Frames(0.1f);
+				Assert.True(share.Waiting);
+				share.Waiting = false;
 				Tap("Facebook");
 			});
 			Assert.DoesNotContain("New achievement!", InProcessGame.Screen());
@@ -199,6 +209,17 @@ namespace Game.Tests
 				Assert.DoesNotContain("RateButton", restarted);
 				Assert.DoesNotContain("Exception", game.Errors);
 			}
+		}
+
+		[Fact]
+		public void ASceneSwitchStartedAsTheLastOneEndsCompletesToo()
+		{
+			ToMenu();
+			SceneTranslatorManager scenes = SceneTranslatorManager.Instance;
+			scenes.AddCallback(() => scenes.SwitchScene("MainMenu", new LinearSceneTranslator(LinearSceneTranslator.Type.Left)));
+			scenes.SwitchScene("MainMenu", new LinearSceneTranslator(LinearSceneTranslator.Type.Right));
+			InProcessGame.Frames(6);
+			Assert.False(scenes.TransitionInProgress);
 		}
 
 		// A fresh General page of the in-process game, after closing the dialogs other tests left open.

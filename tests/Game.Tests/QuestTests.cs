@@ -68,6 +68,11 @@ namespace Game.Tests
 			Assert.Matches(@"\n +\d+:\d\d:\d\d\n", screen);
 			Assert.Matches(@"\[Back\]\n +Get\n +Follow the Commander\n +5\n", screen);
 			Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(screen, @"\n +\d+K* / \d+K*\n").Count);
+			int target = quests.Quests[1].TargetValue;
+			quests.Quests[1].TargetValue = 2000000000; // a target past a billion keeps its magnitude
+			InProcessGame.Frames(1.1f);
+			Assert.Matches(@"\n +\d+K* / 2KKK\n", InProcessGame.Screen());
+			quests.Quests[1].TargetValue = target;
 
 			int coins = player.StarCoins;
 			QuestControlItem commander = QuestControl.Instance.GetComponentsInChildren<QuestControlItem>().First(i => i.gameObject.activeInHierarchy && i.Quest == quests.Quests[0]);
@@ -81,6 +86,24 @@ namespace Game.Tests
 			Assert.Equal(coins + 5, player.StarCoins);
 			Assert.True(quests.Quests[0].Completed);
 			Assert.Matches(@"Follow the Commander\n +COMPLETED", InProcessGame.Screen());
+		}
+
+		[Fact]
+		public void AStarHiddenWithItsAnimationIsShownAtItsSizeWithout()
+		{
+			InProcessGame.Boot();
+			Player.Instance.SkipTutorial();
+			QuestControl.Instance.Show(false);
+			QuestControlBar bar = QuestControl.Instance.GetComponentsInChildren<QuestControlBar>().Single();
+			bar.SetStarsCount(3, false);
+			bar.SetStarsCount(0);
+			InProcessGame.Frames(1);
+			bar.SetStarsCount(3, false);
+			KSprite[] stars = bar.GetComponentsInChildren<KSprite>().Where(s => s.name == "body").ToArray();
+			Assert.Equal(3, stars.Length);
+			Assert.All(stars, s => Assert.Equal(Vector3.one, s.Scale));
+			bar.SetStarsCount(QuestManager.Instance.CompletedQuestsCount, false);
+			QuestControl.Instance.Hide(false);
 		}
 
 		[Fact]

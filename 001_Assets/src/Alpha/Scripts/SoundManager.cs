@@ -79,7 +79,7 @@ public class SoundManager : MonoBehaviour
 		{
 			MusicSource2.clip = clip;
 			MusicSource2.Play ();
-			Music2Snapshot.TransitionTo (DEFAULT_TRANSITION_TIME);
+			(_lowpass ? Music2LPSnapshot : Music2Snapshot).TransitionTo (DEFAULT_TRANSITION_TIME);
 
 			_activeFirstMusicSource = false;
 		} 
@@ -87,7 +87,7 @@ public class SoundManager : MonoBehaviour
 		{
 			MusicSource1.clip = clip;
 			MusicSource1.Play ();
-			Music1Snapshot.TransitionTo (DEFAULT_TRANSITION_TIME);
+			(_lowpass ? Music1LPSnapshot : Music1Snapshot).TransitionTo (DEFAULT_TRANSITION_TIME);
 
 			_activeFirstMusicSource = true;
 		}

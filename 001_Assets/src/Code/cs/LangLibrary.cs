@@ -32,7 +32,7 @@ using UnityEngine;
         {
             if (Alpha.Player.Instance.Language == "ru-RU")
             {
-                if (num >= 10 && num <= 20)
+                if (num % 100 >= 10 && num % 100 <= 20)
                 {
                     return GetText(key + "Many");
                 }

@@ -210,7 +210,7 @@ public class QuestControlItem : KGUI
 
 	private void OnTap(object sender, EventArgs args)
 	{
-		if (Quest.Completed)
+		if (Quest == null || Quest.Completed)
 		{
 			return;
 		}
@@ -319,6 +319,9 @@ public class QuestControlItem : KGUI
 
 			case 2:
 				return valueIn1000 + "KK";
+
+			case 3:
+				return valueIn1000 + "KKK";
 
 			default:
 				return valueIn1000.ToString();

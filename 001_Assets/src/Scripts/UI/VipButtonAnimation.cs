@@ -39,6 +39,7 @@ public class VipButtonAnimation : MonoBehaviour {
 
 		if (Reflection == null) {
 			Destroy(gameObject);
+			return;
 		}
 		Autoplay = true;
 		_timer = FirstDelay;

@@ -64,6 +64,7 @@ public class SceneTranslatorManager : MonoBehaviour
         {
             SceneController.Instance.TouchEnabled = true;
             _translator = null;
+            _animationInProgress = false;
             SceneManager.MergeScenes(SceneManager.GetSceneAt(0), SceneManager.GetSceneAt(1));
 
             if (_callback != null)

@@ -78,7 +78,7 @@ public class MMOptionsPage: MMPage
 			}
 		}
 
-		if (DScreen.Size.x < _languages.DistanceStep * _languages[0].Size.x)
+		if (DScreen.Size.x < _languages.DistanceStep * _languages.Count)
 		{
 			var rightArrow = new GameObject("rArrow").AddComponent<KSprite>();
 			rightArrow.transform.parent = transform;

@@ -69,6 +69,7 @@ public class UIWaitingIndicator : ActionObject {
 				_dots[i].StopAllActions();
 			}
 		}
+		Destroy(_dotSprite);
 		base.OnDestroy();
 	}
 

@@ -60,6 +60,7 @@ public class SocialButton : KSimpleButton
                 }
                 
                 UnityEngine.Object.Destroy(_waitingIndicator.gameObject);
+                _waitingIndicator = null;
                 State = States.Normal;
             }
         }

@@ -163,6 +163,7 @@ public class QuestControlBar : KGUI
 			else
 			{
 				star.Body.Color = star.Body.Color.SetOpacity(visible ? 1f : 0f);
+				star.Body.Scale = Vector3.one * (visible ? 1f : 2f);
 				star.Shadow.Color = star.Shadow.Color.SetOpacity(visible ? 1f : 0f);
 			}
 		}
