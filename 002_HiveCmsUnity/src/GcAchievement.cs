@@ -25,6 +25,7 @@ namespace Hive.GameCenter
       {
          _minValue = minValue;
          _maxValue = maxValue;
+         _value = _minValue;
          _progressStatIdentifier = progressStatIdentifier;
          InitializeValue(value);
       }
@@ -33,6 +34,7 @@ namespace Hive.GameCenter
       {
          _minValue = minValue;
          _maxValue = maxValue;
+         _value = _minValue;
          _progressStatIdentifier = progressStatIdentifier;
          InitializeValue(value);
       }
@@ -115,7 +117,7 @@ namespace Hive.GameCenter
             return _maxValue;
          }
 
-         return _minValue + Mathf.CeilToInt((float)score / (float)MaxScore * (_maxValue - _minValue));
+         return _minValue + Mathf.FloorToInt((float)score / (float)MaxScore * (_maxValue - _minValue));
       }
 
       private int ProgressToValue(float progress)

@@ -139,6 +139,7 @@ namespace Game.Tests
 					server.Status = 503;
 					Assert.Contains("not updated: FailedToParse", Run(backend));
 					server.Status = 200;
+					Assert.Contains("not updated: FailedToParse", Run(backend));   // a listed service's file is missing
 				}
 			}
 			string nobody = "http://127.0.0.1:" + Server.FreePort();

@@ -195,6 +195,7 @@ namespace Game.Tests
 			InProcessGame.Frames(14);
 			string screen = InProcessGame.Screen();
 			Assert.Contains(LangLibrary.GetText("Result.Title").ToFirstUpper(), screen);
+			Assert.Equal("X", "x".ToFirstUpper());
 			Assert.Contains("31", screen);
 			Assert.Contains(Help.FormatMoney(game.MoneySpend), screen);
 			Assert.Equal(GameSession.States.Result, game.State);

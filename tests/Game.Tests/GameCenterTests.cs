@@ -70,6 +70,11 @@ namespace Game.Tests
 			Assert.Equal(5, castro.Value);
 			Assert.True(castro.Gained);
 			Assert.Equal(5, Alpha.Player.Instance.DataRoot.GetInt32("Achievement.Castro", 0));
+			GcAchievement traitor = GameCenter.Achievements.Find(Achievements.GetAchievementId("Traitor"));
+			traitor.Reset();
+			traitor.Score = 500;
+			traitor.Value = 1;
+			Assert.True(traitor.Gained);
 
 			Assert.True(GameCenter.Leaderboards.SetScore(Leaderboards.Turns, 12));
 			GameCenter.Leaderboards.SetScore(Leaderboards.Turns, 7);

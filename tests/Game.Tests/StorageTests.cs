@@ -80,6 +80,27 @@ namespace Game.Tests
 			Assert.False(File.Exists(Path.Combine(HiveFoundation.Instance.InternalStoragePath, file + ".bak")));
 		}
 
+		// A time of unspecified kind is local time, in the check for a change as in the save.
+		[Fact]
+		public void UserDataTakesAnUnspecifiedTimeAsLocal()
+		{
+			string zone = Environment.GetEnvironmentVariable("TZ");
+			Environment.SetEnvironmentVariable("TZ", "Asia/Tokyo");
+			TimeZoneInfo.ClearCachedData();
+			try
+			{
+				Profile profile = new Profile("profile-" + Guid.NewGuid().ToString("N") + ".json");
+				profile.Load();
+				profile.Last = new DateTime(2000, 1, 1);
+				Assert.Equal(new DateTime(1999, 12, 31, 15, 0, 0, DateTimeKind.Utc), profile.Last);
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("TZ", zone);
+				TimeZoneInfo.ClearCachedData();
+			}
+		}
+
 		private sealed class Message : IValidationMessage
 		{
 			public Message(ValidationResult result, string text)

@@ -238,7 +238,7 @@ public static class Help
         if (string.IsNullOrEmpty(text))
             return string.Empty;
         if (text.Length < 2)
-            return text;
+            return text.ToUpper();
         var firstChar = text.First();
         return firstChar.ToString().ToUpper() + text.Substring(1).ToLower();
     }

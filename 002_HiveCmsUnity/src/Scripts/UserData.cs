@@ -99,7 +99,7 @@ public class UserData
 
         public bool SetValue(UserData obj, DateTime value)
         {
-            if(value == GetValue(obj, value.Kind)) {
+            if(value.ToUniversalTime() == GetValue(obj)) {
                 return false;
             }
             value = value.ToUniversalTime();

@@ -69,6 +69,9 @@ namespace Hive.Cms.Api.Legacy {
 
 				if (_svcVer.TryGetValue(serviceId, out v) && v < verson) {
 					yield return DownloadServiceData(serviceId, verson, filename);
+					if (ResultCode != ApiResultCode.Ok) {
+						yield break;
+					}
 				}
 			}
 
@@ -83,6 +86,7 @@ namespace Hive.Cms.Api.Legacy {
 			if (req.isNetworkError) {
 				Debug.LogErrorFormat("Failed to load '{0}' (service '{1}'). {2}", filename, serviceId,
 					req.error);
+				ResultCode = ApiResultCode.UnknownError;
 				req.Dispose();
 				yield break;
 			}
@@ -90,6 +94,7 @@ namespace Hive.Cms.Api.Legacy {
 			JsonNode json;
 			if (req.responseCode != 200 || !JsonNode.TryParseJsonString(req.downloadHandler.text, out json)) {
 				Debug.LogErrorFormat("Failed to parse '{0}' (service '{1}')", filename, serviceId);
+				ResultCode = ApiResultCode.FailedToParse;
 				req.Dispose();
 				yield break;
 			}

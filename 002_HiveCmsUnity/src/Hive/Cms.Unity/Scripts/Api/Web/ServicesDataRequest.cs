@@ -64,6 +64,9 @@ namespace Hive.Cms.Api.Web {
 				int v;
 				if (_svcVer.TryGetValue(serviceId, out v) && v < version) {
 					yield return DownloadServiceData(serviceId, version, node.GetString("name"));
+					if (ResultCode != ApiResultCode.Ok) {
+						yield break;
+					}
 				}
 			}
 
@@ -75,7 +78,8 @@ namespace Hive.Cms.Api.Web {
 			yield return req.SendWebRequest();
 
 			JsonNode json;
-			if (ServicesDataVersionRequest.Parse(req, out json) != ApiResultCode.Ok) {
+			ResultCode = ServicesDataVersionRequest.Parse(req, out json);
+			if (ResultCode != ApiResultCode.Ok) {
 				Debug.LogErrorFormat("Failed to load or parse '{0}' (service '{1}')", filename, serviceId);
 				yield break;
 			}
