@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using Alpha;
 using UnityEngine;
@@ -137,11 +138,19 @@ namespace Game.Tests
 			});
 			Assert.Equal(Disaster.SubTypes.Casuality, game.Disasters.Cataclysm.SubType);
 			Assert.Contains(LangLibrary.GetText("Cataclysm.Text"), InProcessGame.Screen());
-			InProcessGame.Frames(14);
+			for (int i = 0; i < 140 && !UnityEngine.Object.FindObjectsOfType<KFullwidthButton>().Any(b => b.name == "ContinueButton" && b.State == KButton.States.Normal); i++)
+			{
+				InProcessGame.Frames(0.1f);
+			}
+			// the report goes on once the blown-away gold crosses are gone, and they pay nothing
+			Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<KSprite>(), x => x.name == "X" && x.transform.parent == null);
+			Assert.Equal(0, game.Fee);
+			InProcessGame.Frames(4);
 			Assert.True(game.Disasters.Cataclysm.IsActive);
 			Assert.NotNull(UnityEngine.Object.FindObjectOfType<Rain>());
 			Assert.Equal(10, game.Factions.Riches.Reputation);
-			Assert.Equal(-1, game.OilLastPayment); // the derrick is destroyed
+			Assert.Equal(-1, game.OilLastPayment); // the derrick is destroyed, its quarters back in their places on the button
+			Assert.All(Enumerable.Range(0, 4), i => Assert.True(Gameplay.Instance.OilButton.transform.Find(i.ToString()).localPosition.magnitude < 5));
 			Assert.Equal(0, game.OilBuildProgress);
 			Assert.Contains(LangLibrary.GetText("Game.Next"), InProcessGame.Screen());
 
@@ -151,13 +160,21 @@ namespace Game.Tests
 				g.Disasters.Cataclysm.SafeZone = 0;
 				g.Disasters.Cataclysm.SubType = Disaster.SubTypes.Plague;
 				g.OilLastPayment = 14;
+				g.Factions.Riches.Reputation = 11;
 			});
 			InProcessGame.Frames(14);
 			Assert.True(game.Disasters.Cataclysm.IsActive);
 			Assert.NotNull(UnityEngine.Object.FindObjectOfType<Clouds>());
 			Assert.Equal(6, game.Factions.People.Reputation);
+			Assert.Equal(0, game.Fee); // the rich lose their gold cross to the plague, and its bonus
 			Assert.NotEqual(-1, game.OilLastPayment); // the plague leaves the derrick
 			Assert.Contains(LangLibrary.GetText("Game.Next"), InProcessGame.Screen());
+
+			// A later plague turn: its three losses (here all on the police, at 11) come before the gold cross bonus.
+			game.Disasters.Cataclysm.TurnsLeft = 3;
+			game.Factions.Police.Reputation = 11;
+			new GameObject("Report").AddComponent<ReportControl>().Load(new Answer { Text = "", Mark = "", Reputation = new int[6] });
+			Assert.Equal(0, game.Fee);
 		}
 
 		[Fact]

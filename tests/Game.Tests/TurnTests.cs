@@ -84,15 +84,20 @@ namespace Game.Tests
 			NewGame();
 			Factions factions = GameSession.Current.Factions;
 			factions.People.Reputation = 4;
+			GameSession.Current.Disasters.War.IsActive = true; // the army shows ten weapons, as many of them solid as its reputation
+			factions.Military.Reputation = 5;
 			Assert.True(TouchManager.Press(Program.Touchable("RepHint")));
 			InProcessGame.Frames(1.5f);
 			foreach (FactionButton button in UnityEngine.Object.FindObjectsOfType<FactionButton>())
 			{
-				Assert.Equal(button.Faction.Reputation, button.transform.Find("RepRoot").childCount);
+				KSprite[] marks = button.transform.Find("RepRoot").GetComponentsInChildren<KSprite>();
+				Assert.Equal(button.Faction == factions.Military ? 10 : button.Faction.Reputation, marks.Length);
+				Assert.Equal(button.Faction.Reputation, marks.Count(m => m.Color.a == 1f));
 				Assert.False(button.Label.gameObject.activeSelf);
 			}
 			Assert.True(TouchManager.Release(Program.Touchable("RepHint")));
 			InProcessGame.Frames(1.5f);
+			GameSession.Current.Disasters.War.IsActive = false;
 			Assert.All(UnityEngine.Object.FindObjectsOfType<FactionButton>(), b => Assert.True(b.Label.gameObject.activeSelf));
 
 			int yes = Player.Instance.YesAnswers;

@@ -364,7 +364,7 @@ public class Faction : Target, ISerializable
 
 	public void ResetQuestions()
 	{
-		_questions.Clear();
+		_questions?.Clear();
 	}
 
     public void Serialize(BinaryWriter writer)

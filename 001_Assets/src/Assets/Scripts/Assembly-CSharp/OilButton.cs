@@ -157,8 +157,8 @@ public class OilButton : KSpriteButton {
       Animations.BlowRight (_progress [j], j * 0.2f, transform.position.z - 0.1f, () => {
         _progress [j].Color = new Color (Palette.Red.r, Palette.Red.g, Palette.Red.b, 0f);
         _progress [j].transform.parent = transform;
-        _progress [j].transform.rotation = Quaternion.Euler (0, 0, -90 * j);
-        _progress [j].transform.position = GetProgressPosition (j);
+        _progress [j].transform.localRotation = Quaternion.Euler (0, 0, -90 * j);
+        _progress [j].transform.localPosition = GetProgressPosition (j);
       });
     }
     if (Alpha.Player.Instance.CataclysmDestroysDerricksTutorial) {

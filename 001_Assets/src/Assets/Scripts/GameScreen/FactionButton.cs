@@ -332,6 +332,7 @@ public class FactionButton : KIconButton
 
     private void LoadHint(HintType type, int count=0)
     {
+        if (_hint != null) Destroy(_hint.gameObject);
         _hint = new GameObject("Hint").AddComponent<KSprite>();
         _hint.transform.parent = type == HintType.Jail ? _overlayIcon.transform : transform;
         _hint.transform.localPosition = type == HintType.Jail ? new Vector3(-61f, -60f, -1f)
@@ -420,7 +421,7 @@ public class FactionButton : KIconButton
                         if (isWar)
                         {
                             spr.Load("Atlases/Gameplay/Gameplay", "WarWeapon");
-                            spr.Color = i > Faction.Reputation ? Help.SetOpacity(Color.white, 0.2f) 
+                            spr.Color = i >= Faction.Reputation ? Help.SetOpacity(Color.white, 0.2f) 
                                                                : Color.white;
                             spr.transform.localScale = new Vector3(0.8f, 0.8f, 0.8f);
                             padding = -6;

@@ -890,6 +890,7 @@ public class Gameplay : TransformObject, IBackCatcher
     /// <param name="goThrough">If true do not process anything</param>
     public void StartNextTurn(bool goThrough = false)
     {
+        var fee = GameSession.Current.Fee;
         if (!goThrough)
         {
             GameSession.Current.Turns++;
@@ -922,9 +923,9 @@ public class Gameplay : TransformObject, IBackCatcher
 
         if (!goThrough)
         {
-            if (GameSession.Current.Fee > 0)
+            if (fee < 0)
                 SoundManager.Instance.PlaySfx("Audio/SFX/ui_money_decrease");
-            else if (GameSession.Current.Fee < 0)
+            else if (fee > 0)
                 SoundManager.Instance.PlaySfx("Audio/SFX/ui_money_increase");
 
             AchievementProgress.IncreaseBy("Monarch", 1);

@@ -41,7 +41,7 @@ public class AudienceFactions : KGUI, IGameState
                 if ((GameSession.Current.Factions.Length <= IN_ROW && GameSession.Current.Factions.Length % 2 == 0) ||
                     (GameSession.Current.Factions.Length > IN_ROW && i == 0))
                 {
-                    xShift = (GameSession.Current.Factions.Length- IN_ROW) % 2 == 0 ? -102 : 0;
+                    xShift = Math.Min(GameSession.Current.Factions.Length, IN_ROW) % 2 == 0 ? -102 : 0;
                 }
             }
             else if (j == IN_ROW)

@@ -35,6 +35,9 @@ public class ReportControl : KGUI, IGameState
   public void LoadCataclysm()
   {
     var delay = DELAY;
+    _plagueRep = new int[6];
+    for (var i = 0; i < 6; i++)
+      _plagueRep[i] = Math.Min(0, 10 - GameSession.Current.Factions[i].Reputation);
     Load(null, false, null, true, null, true, () =>
     {
       GameSession.Current.Factions.ForEach(f =>
@@ -59,8 +62,8 @@ public class ReportControl : KGUI, IGameState
         }
         _table[i].MovePanelDown(delay + .6f);
       }
+      StartCoroutine(DelayedUpdate(delay + 1f, new Answer{Reputation = new int[6]}));
     });
-    StartCoroutine(DelayedUpdate(delay + 1f, new Answer{Reputation = new int[6]}));
   }
 
   private IEnumerator DelayedUpdate(float delay, Answer? a, bool fromPlague = false)
@@ -73,6 +76,7 @@ public class ReportControl : KGUI, IGameState
   public void LoadPlague()
   {
     var cachedDelay = DELAY;
+    _plagueRep = new [] { -1, -1, -1, -1, -1, -1 };
     Load(null, false, null, true, null, true, null);
     GameSession.Current.Factions.ForEach(f => f.Reputation--);
     StartCoroutine(DelayedUpdate(cachedDelay + 1f, new Answer{Reputation = new [] { -1, -1, -1, -1, -1, -1 }}, true));
@@ -201,7 +205,7 @@ public class ReportControl : KGUI, IGameState
       else UpdatePanel(answer);
     }
     
-    _plagueRep = new int[6];
+    _plagueRep = _plagueRep ?? new int[6];
 
     if (calculateFee)
     {
@@ -225,7 +229,7 @@ public class ReportControl : KGUI, IGameState
       for (var i = 0; i < GameSession.Current.Factions.Length; i++)
       {
         //CONSUL BONUS
-        if (GameSession.Current.Factions[i].Reputation > 10)
+        if (GameSession.Current.Factions[i].Reputation + _plagueRep[i] > 10)
         {
           GameSession.Current.Fee += 20000 *
                                      (GameSession.Current.Factions[i].Reputation + 
@@ -401,7 +405,7 @@ public class ReportControl : KGUI, IGameState
     {
       Destroy(military.gameObject);
       var isChanged = false;
-      if (GameSession.Current.Factions.Military.Jailed > -1)
+      if (GameSession.Current.Factions.Military.Jailed > 0)
       {
         GameSession.Current.Factions.Military.Jailed = 0;
         isChanged = true;

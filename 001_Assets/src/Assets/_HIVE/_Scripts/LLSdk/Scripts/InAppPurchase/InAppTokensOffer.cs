@@ -156,7 +156,7 @@ public class InAppTokensOffer : InAppOffer
 		}
 		else
 		{
-			_timerText.transform.Translate(0, 0, -2.5f);	
+			_timerText.transform.localPosition = new Vector3(_timerText.transform.localPosition.x, _timerText.transform.localPosition.y, -2.5f);
 		}
 		
 		if (_mark != null)

@@ -109,7 +109,7 @@ public class RewardedVideoOffer : GameOffer
 	
 	protected override void OnOfferResult(GameOfferResultCode result)
 	{
-		if (result == GameOfferResultCode.Accepted)
+		if (result == GameOfferResultCode.Accepted && GameSession.Current != null)
 			GameSession.Current.Money += 150000;
 		
 		base.OnOfferResult(result);
