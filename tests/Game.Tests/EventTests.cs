@@ -138,10 +138,7 @@ namespace Game.Tests
 			});
 			Assert.Equal(Disaster.SubTypes.Casuality, game.Disasters.Cataclysm.SubType);
 			Assert.Contains(LangLibrary.GetText("Cataclysm.Text"), InProcessGame.Screen());
-			for (int i = 0; i < 140 && !UnityEngine.Object.FindObjectsOfType<KFullwidthButton>().Any(b => b.name == "ContinueButton" && b.State == KButton.States.Normal); i++)
-			{
-				InProcessGame.Frames(0.1f);
-			}
+			InProcessGame.Until(() => UnityEngine.Object.FindObjectsOfType<KFullwidthButton>().Any(b => b.name == "ContinueButton" && b.State == KButton.States.Normal), 14);
 			// the report goes on once the blown-away gold crosses are gone, and they pay nothing
 			Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<KSprite>(), x => x.name == "X" && x.transform.parent == null);
 			Assert.Equal(0, game.Fee);

@@ -31,6 +31,15 @@ namespace Game.Tests
 			Program.Frames(seconds);
 		}
 
+		// Runs frames until the condition holds, for at most the given seconds.
+		public static void Until(Func<bool> condition, float seconds)
+		{
+			for (float t = 0; t < seconds && !condition(); t += 0.1f)
+			{
+				Program.Frames(0.1f);
+			}
+		}
+
 		public static bool Tap(string name)
 		{
 			GameObject target = Program.Touchable(name);

@@ -34,14 +34,6 @@ namespace Game.Tests
 	[Collection("InProcess")]
 	public class QuestRulesTests
 	{
-		private static void Until(Func<bool> condition, float seconds)
-		{
-			for (float t = 0; t < seconds && !condition(); t += 0.1f)
-			{
-				InProcessGame.Frames(0.1f);
-			}
-		}
-
 		[Fact]
 		public void QuestPanelShowsThreeQuestsAndACompletedQuestPaysItsCoins()
 		{
@@ -61,7 +53,7 @@ namespace Game.Tests
 			quests.Date = DateTime.Now.Date;
 			quests.Quests[0] = quests.Quests[1] = quests.Quests[2] = null;
 			typeof(QuestManager).GetField("_lastCheckedHour", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(quests, -1);
-			Until(() => QuestControl.Instance.GetComponentsInChildren<QuestControlItem>().Any(i => i.gameObject.activeInHierarchy && i.Quest != null && i.Quest == quests.Quests[0]), 10f);
+			InProcessGame.Until(() => QuestControl.Instance.GetComponentsInChildren<QuestControlItem>().Any(i => i.gameObject.activeInHierarchy && i.Quest != null && i.Quest == quests.Quests[0]), 10f);
 			InProcessGame.Frames(2f);
 			string screen = InProcessGame.Screen();
 			Assert.Contains("QUESTS", screen);
@@ -80,7 +72,7 @@ namespace Game.Tests
 			System.IO.StringWriter printed = new System.IO.StringWriter();
 			Console.SetOut(printed);
 			Assert.True(TouchScript.TouchManager.Tap(commander.transform.Find("Back").gameObject));
-			Until(() => player.StarCoins == coins + 5, 8f);
+			InProcessGame.Until(() => player.StarCoins == coins + 5, 8f);
 			Console.SetOut(console);
 			Assert.Single(System.Text.RegularExpressions.Regex.Matches(printed.ToString(), @"\[Social\] placement=1")); // one tap opens the page once
 			Assert.Equal(coins + 5, player.StarCoins);
@@ -134,7 +126,7 @@ namespace Game.Tests
 			GameSession.Current.Turns = 25;
 			quests.CheckQuests();
 			Assert.Equal(2, quests.CompletedQuestsCount);
-			Until(() => player.StarCoins == coins + 10, 10f);
+			InProcessGame.Until(() => player.StarCoins == coins + 10, 10f);
 			Assert.Equal(coins + 10, player.StarCoins);
 			Assert.Contains("COMPLETED", InProcessGame.Screen());
 
@@ -146,7 +138,7 @@ namespace Game.Tests
 			player.NoAnswers = 13;
 			quests.CheckQuests();
 			Assert.Equal(3, quests.CompletedQuestsCount);
-			Until(() => player.StarCoins == coins + 45, 15f);
+			InProcessGame.Until(() => player.StarCoins == coins + 45, 15f);
 			Assert.Equal(coins + 45, player.StarCoins); // its 5 coins and the bonus of 30
 		}
 
@@ -203,13 +195,13 @@ namespace Game.Tests
 			Player.Instance.ResetTutorial();
 			MMGeneralPage.StartGame();
 			AudioSource voice = SoundManager.Instance.DuckSource;
-			Until(() => voice.clip != null && voice.clip.name == "dictator_tutorial_01", 6f);
+			InProcessGame.Until(() => voice.clip != null && voice.clip.name == "dictator_tutorial_01", 6f);
 			Assert.Equal("dictator_tutorial_01", voice.clip.name);
 			Assert.Contains("Welcome, Mr President!", InProcessGame.Screen());
-			Until(() => voice.clip.name == "dictator_tutorial_06", 6f);
+			InProcessGame.Until(() => voice.clip.name == "dictator_tutorial_06", 6f);
 			Assert.Equal("dictator_tutorial_06", voice.clip.name);
 			Assert.NotNull(TutorialHand.Instance);
-			Until(() => !Player.Instance.MainTutorial, 6f);
+			InProcessGame.Until(() => !Player.Instance.MainTutorial, 6f);
 			Assert.False(Player.Instance.MainTutorial);
 
 			voice.clip = null;
