@@ -100,7 +100,7 @@ namespace Hive.GameCenter
          }
       }
 
-      private static void OnClosedNativeView(int reqestId, int resultCode)
+      private static void OnClosedNativeView(int requestId, int resultCode)
       {
          if (_showViewCallback != null)
          {
@@ -254,7 +254,7 @@ namespace Hive.GameCenter
          AddRequest(reqId, callback);
       }
 
-      private static void UpdateAchievements(int reqestId, String message)
+      private static void UpdateAchievements(int requestId, String message)
       {
          JsonNode json;
          Request request;
@@ -314,7 +314,7 @@ namespace Hive.GameCenter
          AddRequest(reqId, callback);
       }
 
-      private static void UpdateLeaderboards(int reqestId, String message)
+      private static void UpdateLeaderboards(int requestId, String message)
       {
          JsonNode json;
          Request request;

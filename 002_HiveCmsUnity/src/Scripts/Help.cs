@@ -21,7 +21,7 @@ public static class Help
     {
         if (money >= 10000000)
         {
-            return ((money / 1000000)).ToString("N0", MoneyFormat) + "KK";
+            return (money / 1000000).ToString("N0", MoneyFormat) + "KK";
         }
         else
         {
@@ -146,21 +146,21 @@ public static class Help
 
     public static string ToHex(this UnityEngine.Color c)
     {
-        UnityEngine.Color32 color32 = (UnityEngine.Color32) c;
-        return string.Format("#{0}{1}{2}{3}", (object) color32.r.ToString("X2"), (object) color32.g.ToString("X2"),
-            (object) color32.b.ToString("X2"), (object) color32.a.ToString("X2"));
+        UnityEngine.Color32 color32 = c;
+        return string.Format("#{0}{1}{2}{3}", color32.r.ToString("X2"), color32.g.ToString("X2"),
+            color32.b.ToString("X2"), color32.a.ToString("X2"));
     }
 
     public static float LerpOut(float a, float b, float t)
     {
         t = t.Clamp(0f, 1f);
-        return Mathf.Lerp(a, b, Mathf.Sin(t * 3.1415927f * 0.5f));
+        return Mathf.Lerp(a, b, Mathf.Sin(t * Mathf.PI * 0.5f));
     }
 
     public static float LerpIn(float a, float b, float t)
     {
         t = t.Clamp(0f, 1f);
-        return Mathf.Lerp(a, b, 1f - Mathf.Cos(t * 3.1415927f * 0.5f));
+        return Mathf.Lerp(a, b, 1f - Mathf.Cos(t * Mathf.PI * 0.5f));
     }
 
     public static float LerpInOut(float a, float b, float t)
@@ -220,7 +220,7 @@ public static class Help
 
     public static void SafeDestroy(this UnityEngine.Object o)
     {
-        UnityEngine.Object.Destroy((UnityEngine.Object) o);
+        UnityEngine.Object.Destroy(o);
     }
 
     public static T LastItem<T>(this IList<T> collection)
