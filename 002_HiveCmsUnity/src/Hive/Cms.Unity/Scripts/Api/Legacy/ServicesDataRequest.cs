@@ -60,15 +60,15 @@ namespace Hive.Cms.Api.Legacy {
 
 			foreach (JsonNode node in arr) {
 				var serviceId = node.GetString("svc");
-				var verson = node.GetInt32("rv");
+				var version = node.GetInt32("rv");
 				var filename = node.GetString("name");
 
-				_servicesDataVersion += verson;
+				_servicesDataVersion += version;
 
 				int v;
 
-				if (_svcVer.TryGetValue(serviceId, out v) && v < verson) {
-					yield return DownloadServiceData(serviceId, verson, filename);
+				if (_svcVer.TryGetValue(serviceId, out v) && v < version) {
+					yield return DownloadServiceData(serviceId, version, filename);
 					if (ResultCode != ApiResultCode.Ok) {
 						yield break;
 					}
@@ -78,7 +78,7 @@ namespace Hive.Cms.Api.Legacy {
 			ResultCode = ApiResultCode.Ok;
 		}
 
-		private IEnumerator DownloadServiceData(string serviceId, int verson, string filename) {
+		private IEnumerator DownloadServiceData(string serviceId, int version, string filename) {
 			var req = UnityWebRequest.Get(_containerUrl + "/" + filename);
 
 			yield return req.SendWebRequest();
@@ -102,7 +102,7 @@ namespace Hive.Cms.Api.Legacy {
 			req.Dispose();
 
 			var data = json.AsObject ?? new JsonObject();
-			data.Set("@v", verson);
+			data.Set("@v", version);
 			_servicesData.Add(serviceId, data);
 		}
 	}

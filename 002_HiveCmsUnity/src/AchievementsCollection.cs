@@ -26,23 +26,23 @@ namespace Hive.GameCenter
             return true;
         }
 
-        public bool SetProgress(string identifier, float progerss)
+        public bool SetProgress(string identifier, float progress)
         {
             GcAchievement achv = Find(identifier);
             if(achv == null)
                 return false;
 
-            achv.Progress = progerss;
+            achv.Progress = progress;
             return true;
         }
 
-        public bool IncProgress(string identifier, float deltaProgerss)
+        public bool IncProgress(string identifier, float deltaProgress)
         {
             GcAchievement achv = Find(identifier);
             if(achv == null)
                 return false;
 
-            achv.Progress += deltaProgerss;
+            achv.Progress += deltaProgress;
             return true;
         }
     }
