@@ -7,13 +7,17 @@ using UnityEngine.Networking;
 namespace Hive.Cms.Api.Web {
 	// The web backend answers as the legacy container does: "packages.json" lists { svc, rv, name },
 	// and each service's data is the JSON object at "<endpoint>/<name>"; every request carries the application's credentials.
-	partial class ServicesDataRequest {
+	class ServicesDataRequest : ApiRequest, IServicesDataRequest {
 		private readonly Dictionary<string, int> _svcVer = new Dictionary<string, int>();
 		private string _endpoint;
 		private string _applicationId;
 		private string _applicationKey;
 		private JsonObject _servicesData;
 		private int _servicesDataVersion;
+
+		public ServicesDataRequest(string url) {
+			_endpoint = url;
+		}
 
 		internal ServicesDataRequest(string url, string applicationId, string applicationKey) : this(url) {
 			_applicationId = applicationId;

@@ -4,11 +4,15 @@ using UnityEngine;
 using UnityEngine.Networking;
 
 namespace Hive.Cms.Api.Web {
-	partial class ServicesDataVersionRequest {
+	class ServicesDataVersionRequest : ApiRequest, IServicesDataVersionRequest {
 		private string _endpoint;
 		private string _applicationId;
 		private string _applicationKey;
 		private int _servicesDataVersion;
+
+		public ServicesDataVersionRequest(string endpoint) {
+			_endpoint = endpoint;
+		}
 
 		internal ServicesDataVersionRequest(string endpoint, string applicationId, string applicationKey) : this(endpoint) {
 			_applicationId = applicationId;
