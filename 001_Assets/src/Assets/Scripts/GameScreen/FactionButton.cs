@@ -436,14 +436,14 @@ public class FactionButton : KIconButton
                                                     : Color.white;
                         }
 
-                        float heigth = 0f;
+                        float height = 0f;
                         if (Faction.Reputation > 10)
-                            heigth = (spr.Size.y * 0.5f + 2f) * (i >= 10 ? -1 : 1);
+                            height = (spr.Size.y * 0.5f + 2f) * (i >= 10 ? -1 : 1);
 
-                        int xx = i >= 10 ? i - 10 : i;
+                        int column = i >= 10 ? i - 10 : i;
                         spr.transform.localPosition = new Vector3(
-                            xx * (spr.Size.x * spr.transform.localScale.x + padding),
-                            heigth,
+                            column * (spr.Size.x * spr.transform.localScale.x + padding),
+                            height,
                             0f
                         );
                     }

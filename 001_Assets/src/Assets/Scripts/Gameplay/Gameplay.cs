@@ -64,7 +64,7 @@ public class Gameplay : TransformObject, IBackCatcher
         get
         {
             return !Player.Instance.MarketTutorial &&
-                   _lastVideoAdsShowed <= GameSession.Current.Turns - 2 &&
+                   _lastVideoAdsShowed <= GameSession.Current.Turns - GameConst.VUNGLE_TURNS_DELAY &&
                    AdHelper.HasRewardedVideo;
         }
     }
@@ -300,7 +300,7 @@ public class Gameplay : TransformObject, IBackCatcher
         _adsButton.FontSize = 38;
         _adsButton.NormalSpritePath = "LaunchVungle";
         _adsButton.NormalColor = Color.white;
-        _adsButton.Text = "+" + Help.FormatMoney(150000);
+        _adsButton.Text = "+" + Help.FormatMoney(GameConst.VUNGLE_BONUS);
         _adsButton.Load();
         _adsButton.Label.transform.localPosition = new Vector3(169, 5, -2);
 
@@ -368,12 +368,12 @@ public class Gameplay : TransformObject, IBackCatcher
     private void GetVideoMoney()
     {
         _lastVideoAdsShowed = GameSession.Current.Turns;
-        GameSession.Current.Money += 150000;
+        GameSession.Current.Money += GameConst.VUNGLE_BONUS;
 
         if (_adsButton != null)
         {
             GameplayHelper.ShowMoneyBonus(
-                150000,
+                GameConst.VUNGLE_BONUS,
                 _money.transform,
                 _adsButton.transform.position + new Vector3(_adsButton.Size.x * 0.5f, -55, 0),
                 TextLabel.VerticalAlignment.Top,
@@ -910,7 +910,7 @@ public class Gameplay : TransformObject, IBackCatcher
             GameSession.Current.Money += GameSession.Current.Fee;
             GameSession.Current.ResetFee();
 
-            GameSession.Current.Fee = -100000;
+            GameSession.Current.Fee = GameConst.DEFAULT_FEE;
 
             UpdateDisorders();
             UpdateMusic();
@@ -955,16 +955,16 @@ public class Gameplay : TransformObject, IBackCatcher
 
         if (havePassion == null) return false;
 
-        var i1 = 0;
+        var passionIndex = 0;
 
-        if (havePassion.Count > 1) i1 = Help.Random.Next(havePassion.Count);
+        if (havePassion.Count > 1) passionIndex = Help.Random.Next(havePassion.Count);
 
         GameSession.Current.Factions.ForEach(fa =>
             {
                 if (fa.PopularPassion > 7) fa.PopularPassion -= 4;
             });
 
-        GameplayHelper.ShowPassionDialog(havePassion[i1]);
+        GameplayHelper.ShowPassionDialog(havePassion[passionIndex]);
         Player.Instance.PopularPassions++;
         AchievementProgress.IncreaseBy("TrueLeader", 1);
 

@@ -508,7 +508,7 @@ public static class Dialogs
 
         //money
         PurchaseItem pi = new GameObject("Item").AddComponent<PurchaseItem>();
-        pi.Load("MoneyShadow", 150000, Palette.MoneyGreen);
+        pi.Load("MoneyShadow", GameConst.VUNGLE_BONUS, Palette.MoneyGreen);
         pi.SortingOrder = 1;
         pi.Layer = GameplayHelper.HelpLayer;
         pi.transform.parent = result.Content.transform;
@@ -691,7 +691,7 @@ public static class Dialogs
     {
         ParticleSystem ps = UnityEngine.Object.Instantiate(
             Resources.Load<ParticleSystem>("Particles/RedSmoke" + (big ? "Big" : string.Empty))
-        ) as ParticleSystem;
+        );
 
         ps.transform.parent = parent;
         ps.transform.localPosition = position;
@@ -862,12 +862,12 @@ public static class Dialogs
         CreateUnfoldedSprite(result.Back.transform, "CataclysmHouseReg", new Vector3(42, 79, -0.9f), 0.6f, Palette.CataclysmRed, delay += 0.1f);
 
         //fx
-        ParticleSystem bricks = (UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Particles/Bricks")) as GameObject).GetComponent<ParticleSystem>();
+        ParticleSystem bricks = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Particles/Bricks")).GetComponent<ParticleSystem>();
         bricks.transform.parent = result.transform;
         bricks.transform.position = new Vector3(-DScreen.Center.x - 50, result.TitleIcon.transform.position.y + 170, -9);
 
         //fx
-        ParticleSystem cars = (UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Particles/Cars")) as GameObject).GetComponent<ParticleSystem>();
+        ParticleSystem cars = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Particles/Cars")).GetComponent<ParticleSystem>();
         cars.transform.parent = result.transform;
         cars.transform.position = new Vector3(-DScreen.Center.x - 50, result.TitleIcon.transform.position.y + 170, -9);
 
@@ -973,25 +973,25 @@ public static class Dialogs
         //reason
         float backWidth = DScreen.RefSize.x * 0.9f;
 
-        KText der = new GameObject("Reason").AddComponent<KText>();
-        der.SortingOrder = 1;
-        der.gameObject.layer = GameplayHelper.HelpLayer;
-        der.FontPath = "Fonts/PT_Sans-Regular";
-        der.FontSize = 30;
-        der.Color = Color.black;
-        der.Text = LangLibrary.GetText("Revolution.Reason" + (int)reason);
-        der.MaxWidth = backWidth * 0.85f;
-        der.Load();
+        KText reasonText = new GameObject("Reason").AddComponent<KText>();
+        reasonText.SortingOrder = 1;
+        reasonText.gameObject.layer = GameplayHelper.HelpLayer;
+        reasonText.FontPath = "Fonts/PT_Sans-Regular";
+        reasonText.FontSize = 30;
+        reasonText.Color = Color.black;
+        reasonText.Text = LangLibrary.GetText("Revolution.Reason" + (int)reason);
+        reasonText.MaxWidth = backWidth * 0.85f;
+        reasonText.Load();
 
-        KMesh charity = new GameObject("ReasonBack").AddComponent<KMesh>();
-        charity.Load(
-            new Vector3(backWidth, der.Size.y + 60, 0),
+        KMesh reasonBack = new GameObject("ReasonBack").AddComponent<KMesh>();
+        reasonBack.Load(
+            new Vector3(backWidth, reasonText.Size.y + 60, 0),
             Palette.HlYellow
         );
-        content.AddChild(charity);
+        content.AddChild(reasonBack);
 
-        der.transform.parent = charity.transform;
-        der.transform.localPosition = new Vector3(0, 6, -2);
+        reasonText.transform.parent = reasonBack.transform;
+        reasonText.transform.localPosition = new Vector3(0, 6, -2);
 
         content.Sort();
 

@@ -231,14 +231,14 @@ public class ReportControl : KGUI, IGameState
         //CONSUL BONUS
         if (GameSession.Current.Factions[i].Reputation + _plagueRep[i] > 10)
         {
-          GameSession.Current.Fee += 20000 *
+          GameSession.Current.Fee += GameConst.GOLD_CROSS_BONUS *
                                      (GameSession.Current.Factions[i].Reputation + 
                                        _plagueRep[i] - 10);
         }
         //GULAG
         else if (GameSession.Current.Factions[i].Jailed > 0)
         {
-          GameSession.Current.Fee -= 30000;
+          GameSession.Current.Fee -= GameConst.JAIL_SPENDINGS;
         }
       }
     }
@@ -320,14 +320,14 @@ public class ReportControl : KGUI, IGameState
         //CONSUL BONUS
         else if (GameSession.Current.Factions.Ordered(i).Reputation > 10)
         {
-          var bonus = 20000 * (GameSession.Current.Factions.Ordered(i).Reputation - 10);
+          var bonus = GameConst.GOLD_CROSS_BONUS * (GameSession.Current.Factions.Ordered(i).Reputation - 10);
           _header.Value += bonus;
           GameplayHelper.ShowMoneyBonus(bonus, _table[i].transform, _table[i].Icon.transform.position + BONUS_OFFSET, TextLabel.VerticalAlignment.Top, TextLabel.HorizontalAlignment.Left);
         }
         //JAIL
         else if (GameSession.Current.Factions.Ordered(i).Jailed > 0)
         {
-          var bonus = -30000;
+          var bonus = -GameConst.JAIL_SPENDINGS;
           _header.Value += bonus;
           GameplayHelper.ShowMoneyBonus(bonus, _table[i].transform, _table[i].Icon.transform.position + BONUS_OFFSET, TextLabel.VerticalAlignment.Top, TextLabel.HorizontalAlignment.Left);
         }
@@ -367,7 +367,7 @@ public class ReportControl : KGUI, IGameState
 
     if (--GameSession.Current.RateItDelay <= 0 && goldFactions >= 2 && !Alpha.Player.Instance.IsApplicationRated)
     {
-      GameSession.Current.RateItDelay = 10;
+      GameSession.Current.RateItDelay = GameConst.RATE_IT_DELAY;
       SceneController.Instance.DialogsPool.ShowDialog(RateItDialog.Show());
     }
   }
@@ -415,7 +415,7 @@ public class ReportControl : KGUI, IGameState
         GameSession.Current.Factions.Military.ActiveDisorder = null;
         isChanged = true;
       }
-      GameSession.Current.Factions.Military.Reputation = isChanged ? 3 : 5;
+      GameSession.Current.Factions.Military.Reputation = isChanged ? GameConst.WAR_BAD_REPUTATION : GameConst.WAR_NORMAL_REPUTATION;
       military = new GameObject("WarMilitary").AddComponent<WarReport>();
       military.transform.parent = _table.transform;
       military.transform.localPosition = position;
