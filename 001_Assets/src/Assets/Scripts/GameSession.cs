@@ -56,7 +56,7 @@ public class GameSession : ISerializable
 
 	public bool NeedToCheckEvents;
 
-	public int RateItDelay = 10;
+	public int RateItDelay = GameConst.RATE_IT_DELAY;
 
 	public bool Defeated;
 
@@ -149,9 +149,9 @@ public class GameSession : ISerializable
 			Events.Instance.Raise(new FeeChangedEvent(value));
 			if (_fee > value)
 			{
-				int num = _fee - value;
-				MoneySpend += num;
-				Player.Instance.TotalMoneySpend += num;
+				int spent = _fee - value;
+				MoneySpend += spent;
+				Player.Instance.TotalMoneySpend += spent;
 			}
 			_fee = value;
 		}
@@ -198,14 +198,14 @@ public class GameSession : ISerializable
 
 	public float GetCoinsBundleSaleTime()
 	{
-		float num = 0f;
-		DateTime dateTime = Player.Instance.SafeUtcNow.ToLocalTime();
-		num = (float)(Player.Instance.CoinsBundleOfferTimeStamp - dateTime).TotalSeconds;
-		if (num < 0f)
+		float timeLeft = 0f;
+		DateTime now = Player.Instance.SafeUtcNow.ToLocalTime();
+		timeLeft = (float)(Player.Instance.CoinsBundleOfferTimeStamp - now).TotalSeconds;
+		if (timeLeft < 0f)
 		{
-			num = 0f;
+			timeLeft = 0f;
 		}
-		return num;
+		return timeLeft;
 	}
 
 	public void ResetCoinsBundleSaleTime()
@@ -215,8 +215,7 @@ public class GameSession : ISerializable
 
 	public void Save()
 	{
-		string name = "session";
-		StorageOld.Save(this, name);
+		StorageOld.Save(this, "session");
 	}
 
 	public bool Load()
@@ -308,8 +307,8 @@ public class GameSession : ISerializable
 
 	public void Deserialize(BinaryReader reader)
 	{
-		string value = reader.ReadString();
-		if (new Version(value) != GameConst.VERSION)
+		string version = reader.ReadString();
+		if (new Version(version) != GameConst.VERSION)
 		{
 			return;
 		}
@@ -327,7 +326,7 @@ public class GameSession : ISerializable
 		FreeReputationUsed = reader.ReadInt32();
 		FreeMoneyUsed = reader.ReadInt32();
 		RateItDelay = reader.ReadInt32();
-		int num = reader.ReadInt32();
+		int lastAudienceFactionId = reader.ReadInt32();
 		int removedCount = reader.ReadInt32();
 		for (int i = 0; i < removedCount; i++)
 		{
@@ -336,20 +335,20 @@ public class GameSession : ISerializable
 		Mark = reader.ReadString();
 		_factions = new Factions(reader);
 		_disasters = new Disasters(reader);
-		if (num >= 0)
+		if (lastAudienceFactionId >= 0)
 		{
-			LastAudienceFaction = Factions[num];
+			LastAudienceFaction = Factions[lastAudienceFactionId];
 		}
 		OilLastPayment = reader.ReadInt32();
 		OilBuildProgress = reader.ReadInt32();
 		Defeated = reader.ReadBoolean();
 		NeedToCheckEvents = reader.ReadBoolean();
-		int num2 = reader.ReadInt32();
-		if (num2 <= 0)
+		int stateValuesCount = reader.ReadInt32();
+		if (stateValuesCount <= 0)
 		{
 			return;
 		}
-		for (int j = 0; j < num2; j++)
+		for (int j = 0; j < stateValuesCount; j++)
 		{
 			StateValues.Add(reader.ReadString(), new SerializableValue(reader));
 		}

@@ -55,10 +55,10 @@ public class SerializableValue : ISerializable
 			break;
 		case Types.Vector3:
 		{
-			Vector3 vector2 = (Vector3)Value;
-			writer.Write(vector2.x);
-			writer.Write(vector2.y);
-			writer.Write(vector2.z);
+			Vector3 vector = (Vector3)Value;
+			writer.Write(vector.x);
+			writer.Write(vector.y);
+			writer.Write(vector.z);
 			break;
 		}
 		case Types.Vector2:

@@ -17,48 +17,48 @@ public static class StorageOld
 
 	public static void Save(ISerializable instance, string name)
 	{
-		string fileName = GetFileName(name, Postfix.Temp);
-		Stream stream = _storage.CreateFile(fileName);
+		string tempFileName = GetFileName(name, Postfix.Temp);
+		Stream stream = _storage.CreateFile(tempFileName);
 		if (stream == null)
 		{
 			return;
 		}
-		string fileName2 = GetFileName(name, Postfix.None);
-		string fileName3 = GetFileName(name, Postfix.Old);
+		string fileName = GetFileName(name, Postfix.None);
+		string oldFileName = GetFileName(name, Postfix.Old);
 		using (BinaryWriter writer = new BinaryWriter(stream))
 		{
 			instance.Serialize(writer);
 		}
-		if (_storage.FileExist(fileName2))
+		if (_storage.FileExist(fileName))
 		{
-			if (_storage.FileExist(fileName3))
+			if (_storage.FileExist(oldFileName))
 			{
-				_storage.DeleteFile(fileName3);
+				_storage.DeleteFile(oldFileName);
 			}
-			_storage.MoveFile(fileName2, fileName3);
+			_storage.MoveFile(fileName, oldFileName);
 		}
-		_storage.MoveFile(fileName, fileName2);
+		_storage.MoveFile(tempFileName, fileName);
 	}
 
 	public static bool Load(ISerializable instance, string name, bool forceOld, Action<Exception> onError = null)
 	{
 		BinaryReader binaryReader = null;
 		Stream stream = null;
-		string text = null;
+		string fileName = null;
 		if (!forceOld)
 		{
-			text = GetFileName(name, Postfix.None);
-			if (_storage.FileExist(text))
+			fileName = GetFileName(name, Postfix.None);
+			if (_storage.FileExist(fileName))
 			{
-				stream = _storage.OpenFile(text, FileMode.Open);
+				stream = _storage.OpenFile(fileName, FileMode.Open);
 			}
 		}
 		if (stream == null)
 		{
-			text = GetFileName(name, Postfix.Old);
-			if (_storage.FileExist(text))
+			fileName = GetFileName(name, Postfix.Old);
+			if (_storage.FileExist(fileName))
 			{
-				stream = _storage.OpenFile(text, FileMode.Open);
+				stream = _storage.OpenFile(fileName, FileMode.Open);
 			}
 		}
 		if (stream == null)
@@ -71,12 +71,12 @@ public static class StorageOld
 			{
 				instance.Deserialize(binaryReader);
 			}
-			Debug.LogFormat("File '{0}' is loaded", text);
+			Debug.LogFormat("File '{0}' is loaded", fileName);
 			return true;
 		}
 		catch (Exception e)
 		{
-			Debug.LogErrorFormat("File '{0}' is corrupted. Take a look to the next message for more information", text);
+			Debug.LogErrorFormat("File '{0}' is corrupted. Take a look to the next message for more information", fileName);
 			Debug.LogException(e);
 			if (onError != null)
 			{
@@ -98,22 +98,22 @@ public static class StorageOld
 	public static void Delete(string name)
 	{
 		string fileName = GetFileName(name, Postfix.None);
-		string fileName2 = GetFileName(name, Postfix.Old);
+		string oldFileName = GetFileName(name, Postfix.Old);
 		if (_storage.FileExist(fileName))
 		{
 			_storage.DeleteFile(fileName);
 		}
-		if (_storage.FileExist(fileName2))
+		if (_storage.FileExist(oldFileName))
 		{
-			_storage.DeleteFile(fileName2);
+			_storage.DeleteFile(oldFileName);
 		}
 	}
 
 	public static bool FileExists(string name)
 	{
 		string fileName = GetFileName(name, Postfix.None);
-		string fileName2 = GetFileName(name, Postfix.Old);
-		return _storage.FileExist(fileName) || _storage.FileExist(fileName2);
+		string oldFileName = GetFileName(name, Postfix.Old);
+		return _storage.FileExist(fileName) || _storage.FileExist(oldFileName);
 	}
 
 	private static string GetFileName(string name, Postfix postfix)
@@ -124,16 +124,16 @@ public static class StorageOld
 	private static string GetShortFileName(string name, Postfix postfix)
 	{
 		StringBuilder stringBuilder = new StringBuilder(name);
-		StringBuilder stringBuilder2 = new StringBuilder(string.Empty);
+		StringBuilder postfixBuilder = new StringBuilder(string.Empty);
 		if (postfix == Postfix.Old)
 		{
-			stringBuilder2.Append("_old");
+			postfixBuilder.Append("_old");
 		}
 		else if (postfix == Postfix.Temp)
 		{
-			stringBuilder2.Append("_tmp");
+			postfixBuilder.Append("_tmp");
 		}
-		stringBuilder.AppendFormat("{0}.dat", stringBuilder2);
+		stringBuilder.AppendFormat("{0}.dat", postfixBuilder);
 		return stringBuilder.ToString();
 	}
 }

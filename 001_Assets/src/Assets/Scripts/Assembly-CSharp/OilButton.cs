@@ -83,7 +83,7 @@ public class OilButton : KSpriteButton {
       _progress [i].Load ("Atlases/Gameplay/Gameplay", "DerrickProgress");
     }
     base.Load ();
-    GameObject go = Instantiate (Resources.Load<GameObject> ("Prefabs/DerrickButton")) as GameObject;
+    GameObject go = Instantiate (Resources.Load<GameObject> ("Prefabs/DerrickButton"));
     go.transform.parent = transform;
     go.transform.localPosition = new Vector3 (0f, 0f, -0.1f);
     _animator = go.GetComponent<DerrickAnimator> ();
@@ -257,8 +257,8 @@ public class OilButton : KSpriteButton {
     }
   }
 
-  void MoneyBonus (int multiplyer) {
-    int value = GameConst.DERRICKS_BONUS * multiplyer;
+  void MoneyBonus (int multiplier) {
+    int value = GameConst.DERRICKS_BONUS * multiplier;
     GameplayHelper.ShowMoneyBonus (value, transform, transform.position + BONUS_OFFSET);
     GameSession.Current.Money += value;
     Alpha.Player.Instance.MoneyFromOil += value;

@@ -17,18 +17,18 @@ public class MMStatisticPage : MMPage
 		{
 			_mm.SwithToPage(MainMenuPages.General);
 		};
-		float num = _guiTopLevel - 50f;
-		float num2 = GameConst.GUI_BOTTOM_STD + 50f;
+		float top = _guiTopLevel - 50f;
+		float bottom = GameConst.GUI_BOTTOM_STD + 50f;
 		CarrouselListBox carrouselListBox = new GameObject("Scroll").AddComponent<CarrouselListBox>();
 		Vector2 colliderSize = new Vector2(DScreen.RefSize.x * 0.8f, 0f);
-		int num3 = 0;
+		int gainedCount = 0;
 		Hive.GameCenter.AchievementsCollection achievements = Hive.GameCenter.GameCenter.Achievements;
 		for (int i = 0; i < achievements.Count; i++)
 		{
 			Achievement achievement = achievements[i] as Achievement;
 			if (achievement != null && achievement.Gained)
 			{
-				num3++;
+				gainedCount++;
 			}
 		}
 		LoadItem("Time", LangLibrary.GetText("Stats.TimeSpend"), new DateTime(Player.Instance.InGameTicks).ToString("HH:MM:SS"));
@@ -39,7 +39,7 @@ public class MMStatisticPage : MMPage
 		LoadItem("Consul", LangLibrary.GetText("Stats.ConsulUsed"), Player.Instance.ConsulUsed.ToString());
 		LoadItem("Revolutions", LangLibrary.GetText("Stats.Revolutions"), Player.Instance.Revolutions.ToString());
 		LoadItem("Plots", LangLibrary.GetText("Stats.PlotsRemoved"), Player.Instance.PlotsRemoved.ToString());
-		LoadItem("Achievements", LangLibrary.GetText("Stats.AchievementsGained"), $"{num3} / {achievements.Count}");
+		LoadItem("Achievements", LangLibrary.GetText("Stats.AchievementsGained"), $"{gainedCount} / {achievements.Count}");
 		LoadItem("YesAnswers", LangLibrary.GetText("Stats.Yes"), Player.Instance.YesAnswers.ToString());
 		LoadItem("NoAnswers", LangLibrary.GetText("Stats.No"), Player.Instance.NoAnswers.ToString());
 		LoadItem("Audience", LangLibrary.GetText("Stats.Audience"), Player.Instance.AllAudienceCount.ToString());
@@ -56,7 +56,7 @@ public class MMStatisticPage : MMPage
 		LoadItem("Plagues", LangLibrary.GetText("Stats.Plagues"), Player.Instance.Plagues.ToString());
 		TitledCounter item = LoadItem("Cataclysms", LangLibrary.GetText("Stats.Cataclysms"), Player.Instance.Cataclysms.ToString());
 		carrouselListBox.transform.parent = base.transform;
-		carrouselListBox.transform.localPosition = new Vector3(DScreen.Center.x, num2 + (num - num2) * 0.5f, 0f);
+		carrouselListBox.transform.localPosition = new Vector3(DScreen.Center.x, bottom + (top - bottom) * 0.5f, 0f);
 		carrouselListBox.Orientation = CarrouselMenu.ScrollOrientation.Vertical;
 		carrouselListBox.Style = CarrouselMenu.ScrollStyle.Round;
 		carrouselListBox.DistanceStep = item.Size.y + 30f;
@@ -72,15 +72,11 @@ public class MMStatisticPage : MMPage
 		carrouselListBox.AddChilds(_items.ToArray());
 		carrouselListBox.Load();
 		BoxCollider2D leftCollider = carrouselListBox.LeftCollider;
-		float x = DScreen.Size.x;
-		Vector2 size = carrouselListBox.RightCollider.size;
-		Vector2 size2 = new Vector2(x, size.y - 50f);
-		carrouselListBox.RightCollider.size = size2;
-		leftCollider.size = size2;
-		BoxCollider2D leftCollider2 = carrouselListBox.LeftCollider;
-		leftCollider2.offset += new Vector2(0f, 25f);
-		BoxCollider2D rightCollider = carrouselListBox.RightCollider;
-		rightCollider.offset -= new Vector2(0f, 25f);
+		Vector2 size = new Vector2(DScreen.Size.x, carrouselListBox.RightCollider.size.y - 50f);
+		carrouselListBox.RightCollider.size = size;
+		leftCollider.size = size;
+		leftCollider.offset += new Vector2(0f, 25f);
+		carrouselListBox.RightCollider.offset -= new Vector2(0f, 25f);
 	}
 
 	private TitledCounter LoadItem(string name, string title, string value)

@@ -171,7 +171,7 @@ public class QuestManager : MonoBehaviour, ISerializable
         }
 
         if (allQuestsCompleted)
-            QuestControl.Instance.AllQuestsCompleted(30);
+            QuestControl.Instance.AllQuestsCompleted(GameConst.QUEST_CHEST);
     }
 
     public TimeSpan QuestTimeLeft(int idx)

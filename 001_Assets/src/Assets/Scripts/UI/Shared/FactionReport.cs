@@ -114,7 +114,7 @@ public class FactionReport : KSlicedSprite
             particle.transform.localPosition = new Vector3(0, 0, -0.1f);
         }
         
-        _changes = new GameObject("Changes").AddComponent<KCounterText>() as KCounterText;
+        _changes = new GameObject("Changes").AddComponent<KCounterText>();
         _changes.transform.parent = transform;
         _changes.transform.localPosition = new Vector3(5 * (xSize.x + _offset) + MARGIN + 20, 4.6f, -4f);
         _changes.FontPath = "Fonts/PT_Sans-Regular";
@@ -128,7 +128,7 @@ public class FactionReport : KSlicedSprite
         
         Color = color;
         
-        Size = new Vector3(DScreen.Size.x, (float)Height, 0);
+        Size = new Vector3(DScreen.Size.x, Height, 0);
         
         Color changesColor = Color.black;
         
@@ -144,7 +144,7 @@ public class FactionReport : KSlicedSprite
                 
                 if(_name == null)
                 {
-                    _name = new GameObject("Name").AddComponent<KText>() as KText;
+                    _name = new GameObject("Name").AddComponent<KText>();
                     _name.transform.parent = transform;
                     _name.transform.localPosition = new Vector3(_xPanel.transform.localPosition.x - xSize.x * 0.5f, -3, -0.1f);
                     _name.transform.localScale = new Vector3(1, 1, 1);
@@ -249,19 +249,19 @@ public class FactionReport : KSlicedSprite
                     else
                         color = Palette.GreenLight;
                     
-                    KGUI tmp = CreateCross(i - 10, color, true, true);
+                    KGUI cross = CreateCross(i - 10, color, true, true);
                     
-                    if(tmp == null)
+                    if(cross == null)
                         continue;
                     
-                    Animations.DropDown(tmp, 0.2f * (i - oldRep), IncreseCounter);
+                    Animations.DropDown(cross, 0.2f * (i - oldRep), IncreseCounter);
                     
                     //hold old items position
                     if(replen > GameConst.REPUTATION_MAX_TWICE)
                     {
                         if(i < replen - 1)
                         {
-                            tmp.RunAction(new ActionPositionBy(new Vector3(-(xSize.x + smoothnest_new) * (replen-i-1), 0, 0), 0.3f));
+                            cross.RunAction(new ActionPositionBy(new Vector3(-(xSize.x + smoothnest_new) * (replen-i-1), 0, 0), 0.3f));
                         }
                     }
                 }
@@ -378,21 +378,21 @@ public class FactionReport : KSlicedSprite
     
     protected void CreateStatusIcon(string name, bool animate = false)
     {
-        KSprite sptite = new GameObject("Status").AddComponent<KSprite>();
-        sptite.transform.parent = transform;
-        sptite.transform.localPosition = new Vector3(Icon.transform.localPosition.x - 75, 0, -0.1f);
-        sptite.Load("Atlases/Gameplay/Gameplay", name);
+        KSprite sprite = new GameObject("Status").AddComponent<KSprite>();
+        sprite.transform.parent = transform;
+        sprite.transform.localPosition = new Vector3(Icon.transform.localPosition.x - 75, 0, -0.1f);
+        sprite.Load("Atlases/Gameplay/Gameplay", name);
         
         if(animate)
         {
             if(name == "AttemptIcon")
                 SoundManager.Instance.PlaySfx("Audio/SFX/ui_faction_threat", true);
             
-            Animations.DropDown(sptite, 1f, () => {HapticFeedback.DoHaptic(HapticFeedback.NotificationType.Warning);}, null, null);
+            Animations.DropDown(sprite, 1f, () => {HapticFeedback.DoHaptic(HapticFeedback.NotificationType.Warning);}, null, null);
         }
     }
 
-    protected virtual KGUI CreateCross(int num, Color color, bool isGold = false, bool live = false)
+    protected virtual KGUI CreateCross(int index, Color color, bool isGold = false, bool live = false)
     {
         KSprite cross = new GameObject("X").AddComponent<KSprite>();
         cross.transform.parent = _xPanel.transform;
@@ -401,7 +401,7 @@ public class FactionReport : KSlicedSprite
         
         Items.Add(cross);
         
-        if(num == 0 && !isGold)
+        if(index == 0 && !isGold)
             xSize = GameplayHelper.ReportCrossSize;
         
         if(isGold)
@@ -413,7 +413,7 @@ public class FactionReport : KSlicedSprite
                     float smoothnest_old = ((xSize.x + _offset) * 9) / (_faction.Reputation - 10 - 1) - xSize.x;
                     
                     cross.transform.localPosition = new Vector3(
-                        num * (xSize.x + smoothnest_old),
+                        index * (xSize.x + smoothnest_old),
                         -xSize.y - _offset,
                         0                
                     );
@@ -430,7 +430,7 @@ public class FactionReport : KSlicedSprite
             else
             {
                 cross.transform.localPosition = new Vector3(
-                    num * (xSize.x + _offset),
+                    index * (xSize.x + _offset),
                     -xSize.y - _offset,
                     0                
                 );
@@ -440,7 +440,7 @@ public class FactionReport : KSlicedSprite
         else
         {
             cross.transform.localPosition = new Vector3(
-                num * (xSize.x + _offset),
+                index * (xSize.x + _offset),
                 0,
                 0                
             );

@@ -17,7 +17,7 @@ public class NotificationControl : KGUI, INotification
     
     public static NotificationControl Show(string message)
     {
-        NotificationControl control = new GameObject("Notification").AddComponent<NotificationControl>() as NotificationControl;
+        NotificationControl control = new GameObject("Notification").AddComponent<NotificationControl>();
         
         control.Load(message);
         
@@ -50,7 +50,7 @@ public class NotificationControl : KGUI, INotification
         
         Vector3 size = _text.Size;
         
-        _back.Build(new Vector3(Screen.width, (float)Mathf.Max(size.y, ICON_SIZE) + MARGIN, 0), Palette.Darkness);
+        _back.Build(new Vector3(Screen.width, Mathf.Max(size.y, ICON_SIZE) + MARGIN, 0), Palette.Darkness);
         _back.transform.Translate(0, _back.Size.y * -0.5f, 0);
         
         _text.transform.localPosition = new Vector3(0, 0, -0.1f);

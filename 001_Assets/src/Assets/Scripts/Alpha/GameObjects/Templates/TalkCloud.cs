@@ -67,20 +67,20 @@ public class TalkCloud : TransformObject {
         float marginRight = spriteBounds.size.x * BORDER;
         float marginTop = spriteBounds.size.x * (_thin ? THIN_BORDER : BORDER);
         float marginBottom = spriteBounds.size.x * BORDER;
-        float left = marginLeft + marginRight;
-        float middle = marginTop + marginBottom;
+        float horizontalMargins = marginLeft + marginRight;
+        float verticalMargins = marginTop + marginBottom;
         if (_flip) {
             Sprite.FlipX = true;
         }
         Vector3 contentSize = Content.Size;
-        Sprite.dimensions = new Vector2(contentSize.x + left, contentSize.y + middle);
+        Sprite.dimensions = new Vector2(contentSize.x + horizontalMargins, contentSize.y + verticalMargins);
         Content.transform.parent = Sprite.transform;
         switch (_anchor) {
             case tk2dBaseSprite.Anchor.UpperLeft:
-                Content.transform.localPosition = new Vector3(contentSize.x * 0.5f + marginRight - (_flip ? contentSize.x + left : 0), contentSize.y * -0.5f - marginBottom, -1.1f);
+                Content.transform.localPosition = new Vector3(contentSize.x * 0.5f + marginRight - (_flip ? contentSize.x + horizontalMargins : 0), contentSize.y * -0.5f - marginBottom, -1.1f);
                 break;
             case tk2dBaseSprite.Anchor.LowerLeft:
-                Content.transform.localPosition = new Vector3(contentSize.x * 0.5f + marginRight - (_flip ? contentSize.x + left : 0), contentSize.y * 0.5f + marginTop, -1.1f);
+                Content.transform.localPosition = new Vector3(contentSize.x * 0.5f + marginRight - (_flip ? contentSize.x + horizontalMargins : 0), contentSize.y * 0.5f + marginTop, -1.1f);
                 break;
         }
         Content.SortingOrder = ORDER;

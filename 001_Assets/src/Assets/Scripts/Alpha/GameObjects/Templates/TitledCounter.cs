@@ -60,9 +60,9 @@ public class TitledCounter : KCounterText {
 
     public override Vector2 Size {
         get {
-            Vector2 mynSize = Label.Size;
+            Vector2 textSize = Label.Size;
             Vector2 titleSize = _title.Label.Size;
-            return new Vector2(Math.Max(mynSize.x, titleSize.x), mynSize.y + titleSize.y + V_OFFSET);
+            return new Vector2(Math.Max(textSize.x, titleSize.x), textSize.y + titleSize.y + V_OFFSET);
         }
     }
 

@@ -12,8 +12,8 @@ public class WarReport : FactionReport {
         CreateStatusIcon("WarIcon", GameSession.Current.Disasters.War.FirstTurn == GameSession.Current.Turns);
     }
 
-    protected override KGUI CreateCross(int num, Color color, bool isGold = false, bool live = false) {
-        if (num >= 10) {
+    protected override KGUI CreateCross(int index, Color color, bool isGold = false, bool live = false) {
+        if (index >= 10) {
             return null;
         }
         var cross = new GameObject("W").AddComponent<KSprite>();
@@ -21,22 +21,22 @@ public class WarReport : FactionReport {
         cross.Color = color == Palette.Teal ? Palette.Red : color;
         cross.Load("Atlases/Gameplay/Gameplay", "WarWeapon");
         Items.Add(cross);
-        if (num == 0 && !isGold) {
+        if (index == 0 && !isGold) {
             xSize = cross.Size;
         }
         if (isGold) {
             if (_faction.Reputation > GameConst.REPUTATION_MAX_TWICE) {
                 if (!live) {
                     float padding = (xSize.x + _offset) * 9 / (_faction.Reputation - 10 - 1) - xSize.x;
-                    cross.transform.localPosition = new Vector3(num * (xSize.x + padding), -xSize.y - _offset * 0.5f, 0);
+                    cross.transform.localPosition = new Vector3(index * (xSize.x + padding), -xSize.y - _offset * 0.5f, 0);
                 } else {
                     cross.transform.localPosition = new Vector3(9 * (xSize.x + _offset), -xSize.y - _offset * 0.5f, 0);
                 }
             } else {
-                cross.transform.localPosition = new Vector3(num * (xSize.x + _offset), -xSize.y - _offset * 0.5f, 0);
+                cross.transform.localPosition = new Vector3(index * (xSize.x + _offset), -xSize.y - _offset * 0.5f, 0);
             }
         } else {
-            cross.transform.localPosition = new Vector3(num * (xSize.x + _offset), 0, 0);
+            cross.transform.localPosition = new Vector3(index * (xSize.x + _offset), 0, 0);
         }
         return cross;
     }
