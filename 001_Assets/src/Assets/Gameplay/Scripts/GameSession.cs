@@ -74,7 +74,7 @@ public class Disasters : ISerializable
                         AvailableFromTurn = 15,
                         ChanceToRoll = 0.03f,
                         ChanceIncreasing = 0.008f,
-                        TurnsLeft = 5,
+                        TurnsLeft = GameConst.CATACLYSM_LENGTH,
                         SubType = Disaster.SubTypes.Random,
                     };
                 if (Alpha.Player.Instance.ForcedCataclysm)
@@ -147,7 +147,7 @@ public class Disaster : Target, ISerializable
     public int              FirstTurn;
     public int              TurnsLeft;
     public SubTypes         SubType;
-    public float            SafeZone = 10;
+    public float            SafeZone = GameConst.EVENTS_SAFE_ZONE;
 
     private bool _isActive;
     public bool IsActive 
@@ -230,14 +230,14 @@ public class Disorder : Target, ISerializable
                 KeyName = "Delation";
                 Aftermath = Types.Revolution;
                 SfxPath = "Audio/SFX/event_conspiracy";
-                TurnsLeft = 3;
+                TurnsLeft = GameConst.DISORDER_TURNS;
                 break;
             case Types.Revolution:
                 Id = 2002;
                 Name = LangLibrary.GetText("Action.Revolution");
                 KeyName = "Revolution";
                 SfxPath = "Audio/SFX/event_revolt";
-                TurnsLeft = 3;
+                TurnsLeft = GameConst.DISORDER_TURNS;
                 break;
             case Types.Attempt:
                 Id = 2001;
@@ -336,7 +336,7 @@ public class Faction : Target, ISerializable
 
     public Faction()
     {
-        Reputation = 7;
+        Reputation = GameConst.STARTING_REPUTATION;
         Jailed = -1;
         JailedCounter = 0;
         _warnings = 0;
@@ -350,7 +350,7 @@ public class Faction : Target, ISerializable
     
     public void SetJailed()
     {
-        Reputation = 5;
+        Reputation = GameConst.JAILED_REPUTATION;
         Jailed = 4;
         ActiveDisorder = null;
         JailedCounter++;

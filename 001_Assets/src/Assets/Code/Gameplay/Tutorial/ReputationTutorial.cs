@@ -18,7 +18,7 @@ public class ReputationTutorial : TalkCloud
             text.FontPath = "Fonts/PT_Sans-Regular";
             text.Text = LangLibrary.GetText("Tutorial.RepHint" + i);
             if(i == 3)
-                text.Text = String.Format(Help.MoneyFormat, text.Text, 20000);
+                text.Text = String.Format(Help.MoneyFormat, text.Text, GameConst.GOLD_CROSS_BONUS);
             
             text.Color = Palette.Darkness;
             text.HorizontalAlignment = TextLabel.HorizontalAlignment.Left;
@@ -63,7 +63,7 @@ public class ReputationTutorial : TalkCloud
                 text2.FontSize = 30;
                 text2.FontPath = "Fonts/Rodchenko";
                 text2.Color = Palette.Green;
-                text2.Text = String.Format(Help.MoneyFormat, "X = {0:N0}$", 20000);
+                text2.Text = String.Format(Help.MoneyFormat, "X = {0:N0}$", GameConst.GOLD_CROSS_BONUS);
                 text2.Load();
 
                 p.AddChild(text2);

@@ -117,19 +117,19 @@ public class BlackMarketDialog : Dialog
         switch (bundleNumber)
         {
             case 1:
-                offer = InAppTokensOffer.Create("Coins Bundle 1", InAppProducts.Crystals1, null, _itemSize, "tokensBundle1", 100, 0, backColor, flags);
+                offer = InAppTokensOffer.Create("Coins Bundle 1", InAppProducts.Crystals1, null, _itemSize, "tokensBundle1", GameConst.IAP_TIER1, GameConst.IAP_TIER1_BONUS, backColor, flags);
                 break;
             case 2:
-                offer = InAppTokensOffer.Create("Coins Bundle 2", InAppProducts.Crystals2, null, _itemSize, "tokensBundle2", 250, 50, backColor, flags);
+                offer = InAppTokensOffer.Create("Coins Bundle 2", InAppProducts.Crystals2, null, _itemSize, "tokensBundle2", GameConst.IAP_TIER2, GameConst.IAP_TIER2_BONUS, backColor, flags);
                 break;
             case 3:
-                offer = InAppTokensOffer.Create("Coins Bundle 3", InAppProducts.Crystals3, null, _itemSize, "tokensBundle3", 700, 200, backColor, flags);
+                offer = InAppTokensOffer.Create("Coins Bundle 3", InAppProducts.Crystals3, null, _itemSize, "tokensBundle3", GameConst.IAP_TIER3, GameConst.IAP_TIER3_BONUS, backColor, flags);
                 break;
             case 4:
-                offer = InAppTokensOffer.Create("Coins Bundle 4", InAppProducts.Crystals4, null, _itemSize, "tokensBundle4", 3500, 1000, backColor, flags);
+                offer = InAppTokensOffer.Create("Coins Bundle 4", InAppProducts.Crystals4, null, _itemSize, "tokensBundle4", GameConst.IAP_TIER4, GameConst.IAP_TIER4_BONUS, backColor, flags);
                 break;
             case 5:
-                offer = InAppTokensOffer.Create("Coins Bundle 5", InAppProducts.Crystals5, null, _itemSize, "tokensBundle5", 8000, 3000, backColor, flags);
+                offer = InAppTokensOffer.Create("Coins Bundle 5", InAppProducts.Crystals5, null, _itemSize, "tokensBundle5", GameConst.IAP_TIER5, GameConst.IAP_TIER5_BONUS, backColor, flags);
                 break;
             default:
                 throw new System.OverflowException();

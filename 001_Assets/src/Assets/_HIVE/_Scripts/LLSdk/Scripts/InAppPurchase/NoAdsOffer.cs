@@ -19,7 +19,7 @@ public class NoAdsOffer : InAppTokensOffer
 		_icon.Load("Atlases/Gameplay/Gameplay", "NoAds");
 		_quantityText.Text = "NO ADS";
 
-		_freeText.Text = "+" + Help.FormatMoney(500000);
+		_freeText.Text = "+" + Help.FormatMoney(GameConst.IAP_REMOVE_ADS_BONUS);
 		
 		_freeText.transform.localPosition =
 			_quantityText.transform.localPosition.Translate(0f, -30f, 0);
@@ -52,7 +52,7 @@ public class NoAdsOffer : InAppTokensOffer
 			AdHelper.DisableAds();
 			
 			if (GameSession.Current != null)
-				GameSession.Current.Money += 500000;
+				GameSession.Current.Money += GameConst.IAP_REMOVE_ADS_BONUS;
 		}
 		
 		base.OnOfferResult(result);

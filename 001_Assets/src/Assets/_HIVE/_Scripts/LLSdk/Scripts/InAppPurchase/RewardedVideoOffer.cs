@@ -7,8 +7,8 @@ using ContextMenu = UnityEngine.ContextMenu;
 public class RewardedVideoOffer : GameOffer
 {	
 	private KSimpleButton _button;
-	private KSprite _icon1;
-	private KSprite _icon2;
+	private KSprite _adIcon;
+	private KSprite _moneyIcon;
 	private KText _txt;
 	
 	public static RewardedVideoOffer Create(Vector2 size)
@@ -32,14 +32,14 @@ public class RewardedVideoOffer : GameOffer
 	{
 		base.Awake();
 		
-		_icon1 = new GameObject("Icon").AddComponent<KSprite>();
-		_icon1.transform.parent = transform;
-		_icon1.Load(OfferAtlas, "AdIconBig");
-		_icon1.Color = Palette.VungleGreen;
+		_adIcon = new GameObject("Icon").AddComponent<KSprite>();
+		_adIcon.transform.parent = transform;
+		_adIcon.Load(OfferAtlas, "AdIconBig");
+		_adIcon.Color = Palette.VungleGreen;
 
-		_icon2 = new GameObject("Icon").AddComponent<KSprite>();
-		_icon2.transform.parent = transform;
-		_icon2.Load(OfferAtlas, "MoneyBigIcon");
+		_moneyIcon = new GameObject("Icon").AddComponent<KSprite>();
+		_moneyIcon.transform.parent = transform;
+		_moneyIcon.Load(OfferAtlas, "MoneyBigIcon");
 
 		_txt = new GameObject("Text").AddComponent<KText>();
 		_txt.FontPath = "Fonts/Rodchenko";
@@ -74,12 +74,12 @@ public class RewardedVideoOffer : GameOffer
 	
 	protected override void UpdateView()
 	{
-		_txt.Text = "+" + Help.FormatMoney(150000);
+		_txt.Text = "+" + Help.FormatMoney(GameConst.VUNGLE_BONUS);
 		var halfItemWidth = _txt.Size.x * 0.5f + 80f;
 		_txt.transform.localPosition = new Vector3(-10f, 0f, -0.1f);
 
-		_icon1.transform.localPosition = new Vector3(-halfItemWidth, 0f, -0.1f);
-		_icon2.transform.localPosition = new Vector3(halfItemWidth, 0f, -0.1f);
+		_adIcon.transform.localPosition = new Vector3(-halfItemWidth, 0f, -0.1f);
+		_moneyIcon.transform.localPosition = new Vector3(halfItemWidth, 0f, -0.1f);
 	} 
 	
 	protected override void LockInterface()
@@ -110,7 +110,7 @@ public class RewardedVideoOffer : GameOffer
 	protected override void OnOfferResult(GameOfferResultCode result)
 	{
 		if (result == GameOfferResultCode.Accepted && GameSession.Current != null)
-			GameSession.Current.Money += 150000;
+			GameSession.Current.Money += GameConst.VUNGLE_BONUS;
 		
 		base.OnOfferResult(result);
 	}	

@@ -8,12 +8,12 @@ public static class Serializer
     static public List<Question> DeserializeQuestions(BinaryReader reader)
     {
         var count = reader.ReadInt32();
-        List<Question> qustions = new List<Question>();
+        List<Question> questions = new List<Question>();
         for (int i = 0; i < count; i++)
         {
-            qustions.Add(DeserializeQuestion(reader));
+            questions.Add(DeserializeQuestion(reader));
         }
-        return qustions;
+        return questions;
     }
 
     static Question DeserializeQuestion(BinaryReader reader)
