@@ -305,10 +305,10 @@ using UnityEngine;
         /// <summary>
         /// Анимация пузыря, для индикаторов, которые появились
         /// </summary>
-        public static void Bubble(this IActionTarget target, float intencity = 0.3f, float delay = 0)
+        public static void Bubble(this IActionTarget target, float intensity = 0.3f, float delay = 0)
         {
             target.RunAction(new ActionSequence(new ActionDelay(delay), 
-                new ActionEaseBackIn(new ActionScaleBy(intencity, 0.2f, Axes.All)),
+                new ActionEaseBackIn(new ActionScaleBy(intensity, 0.2f, Axes.All)),
                 new ActionEaseBounceOut(new ActionScaleTo(1, 0.2f, Axes.All))
                 ));
         }

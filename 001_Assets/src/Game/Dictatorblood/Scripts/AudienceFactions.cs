@@ -215,7 +215,7 @@ public class AudienceFactions : KGUI, IGameState
             TutorialControl.Instance.AddStep(LangLibrary.GetText("Tutorial.Attempt"), LangLibrary.GetTutorial("dictator_tutorial_19"));
         }
 
-        if (Player.Instance.BuySecurityTutorial && GameSession.Current.Money >= 1000000)
+        if (Player.Instance.BuySecurityTutorial && GameSession.Current.Money >= GameConst.MONEY_FOR_SECURITY)
         {
             TutorialControl.Instance.AddStep(LangLibrary.GetText("Tutorial.BuySecurity"), LangLibrary.GetTutorial("dictator_tutorial_21"), null, _securityButton.transform.position + new Vector3(0, -10, 0));
             DisableAllButtons();
@@ -319,7 +319,7 @@ public class AudienceFactions : KGUI, IGameState
         _header.AnimateOut();
 
         int selected = Help.Random.Next(0, _items.Length);
-        var SelectedButton = _items[selected];
+        var selectedButton = _items[selected];
         var sfx = SoundManager.Instance.GetClip(Audio.FlipSfx);
 
         for (int i = 0; i < _items.Length; i++)
@@ -330,7 +330,7 @@ public class AudienceFactions : KGUI, IGameState
             }
         }
 
-        Animations.VerticalFlipOut(SelectedButton, 0.5f, sfx, () =>
+        Animations.VerticalFlipOut(selectedButton, 0.5f, sfx, () =>
         {
             if (callBack != null) 
                 callBack();

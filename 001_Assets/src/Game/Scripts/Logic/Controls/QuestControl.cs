@@ -91,9 +91,7 @@ public class QuestControl : KGUI, IBackCatcher
 		_button.transform.parent = transform;
 		_button.CollectionPath = "Atlases/Gameplay/Gameplay";
 		_button.NormalSpritePath = "QuestPinButton";
-		KSpriteButton kSpriteButton2 = _button;
-		Color color2 = (_button.DisabledColor = (_button.PressedColor = Palette.ButtonDark));
-		kSpriteButton2.NormalColor = color2;
+		_button.NormalColor = _button.DisabledColor = _button.PressedColor = Palette.ButtonDark;
 		_button.Load();
 		_button.transform.localPosition = new Vector3(-20f, 57f, -1f);
 		_button.OnPressed += delegate
@@ -109,29 +107,29 @@ public class QuestControl : KGUI, IBackCatcher
 		_star.transform.localPosition = new Vector3(-15f, 0f, -0.1f);
 		_star.Load("Atlases/Gameplay/Gameplay", "QuestPinStar");
 		_star.Color = Palette.ButtonsGray;
-		Vector2 vector = new Vector2(_size.x - 30f, 0f);
-		Vector3 position2 = new Vector3(0f, _size.y * 0.5f - 60f, -0.1f);
+		Vector2 contentSize = new Vector2(_size.x - 30f, 0f);
+		Vector3 contentPosition = new Vector3(0f, _size.y * 0.5f - 60f, -0.1f);
 		_caption = new GameObject("Caption").AddComponent<KText>();
 		_caption.transform.parent = _back.transform;
-		_caption.transform.localPosition = position2.Translate(0f, 8f, -4f);
+		_caption.transform.localPosition = contentPosition.Translate(0f, 8f, -4f);
 		_caption.Color = Color.white;
 		_caption.FontPath = "Fonts/PT_Sans-Bold";
 		_caption.FontSize = 30;
-		position2.y -= 60f;
+		contentPosition.y -= 60f;
 		_description = new GameObject("Description").AddComponent<KText>();
 		_description.transform.parent = _back.transform;
-		_description.transform.localPosition = position2.Translate(0f, 0f, -2f);
+		_description.transform.localPosition = contentPosition.Translate(0f, 0f, -2f);
 		_description.Color = Palette.ButtonsGray;
 		_description.FontPath = "Fonts/PT_Sans-Regular";
 		_description.FontSize = 24;
-		_description.MaxWidth = vector.x * 0.8f;
-		position2.y -= 120f;
+		_description.MaxWidth = contentSize.x * 0.8f;
+		contentPosition.y -= 120f;
 		_bar = new GameObject("bar").AddComponent<QuestControlBar>();
 		_bar.transform.parent = _back.transform;
-		_bar.transform.localPosition = position2;
+		_bar.transform.localPosition = contentPosition;
 		_bar.Load(new Vector2(_size.x - 30f, 100f));
 		_items = new QuestControlItem[3];
-		_itemSize = new Vector2(vector.x, 150f);
+		_itemSize = new Vector2(contentSize.x, 150f);
 		for (int i = 0; i < _items.Length; i++)
 		{
 			_items[i] = CreateItem(i);
@@ -154,7 +152,7 @@ public class QuestControl : KGUI, IBackCatcher
 		questControlItem.Load(_itemSize, index);
 		questControlItem.transform.parent = _back.transform;
 		index = _items.Length - index - 1;
-		questControlItem.transform.localPosition = new Vector3(0f, (0f - _size.y) * 0.5f + _itemSize.y * (0.5f + (float)index) + 15f * (1f + (float)index), -0.1f);
+		questControlItem.transform.localPosition = new Vector3(0f, -_size.y * 0.5f + _itemSize.y * (0.5f + index) + PADDING * (1f + index), -0.1f);
 		if (hidden)
 		{
 			questControlItem.gameObject.SetActive(false);
@@ -526,7 +524,7 @@ public class QuestControl : KGUI, IBackCatcher
 	[ContextMenu("Fix position")]
 	public void FixPosition()
 	{
-		transform.localPosition = new Vector3(DScreen.MaxPoint.x + 1f, GameConst.GUI_BOTTOM - 57f, -60f);
+		transform.localPosition = new Vector3(DScreen.MaxPoint.x + 1f, GameConst.GUI_BOTTOM - 57f, DEPTH);
 	}
 
 	public void TryShow(bool tryOpen = true)
@@ -567,16 +565,16 @@ public class QuestControl : KGUI, IBackCatcher
 	private bool ShowCompletedItems()
 	{
 		_inProgress = false;
-		bool flag = false;
+		bool anyReplaced = false;
 		for (int i = 0; i < _completedItems.Length; i++)
 		{
 			QuestControlItem questControlItem = _completedItems[i];
-			if (!(questControlItem == null))
+			if (questControlItem != null)
 			{
 				_inProgress = true;
 				_completedItems[i] = null;
 				questControlItem.RunCompletedAnimation(0.7f);
-				if (flag)
+				if (anyReplaced)
 				{
 					ReplaceQuestItem(i, questControlItem);
 				}
@@ -586,7 +584,7 @@ public class QuestControl : KGUI, IBackCatcher
 					{
 						_inProgress = false;
 					});
-					flag = true;
+					anyReplaced = true;
 				}
 			}
 		}
@@ -600,15 +598,15 @@ public class QuestControl : KGUI, IBackCatcher
 	private bool ShowReplacedItems()
 	{
 		_inProgress = false;
-		bool flag = false;
+		bool anyReplaced = false;
 		for (int i = 0; i < _replacedItems.Length; i++)
 		{
 			QuestControlItem questControlItem = _replacedItems[i];
-			if (!(questControlItem == null))
+			if (questControlItem != null)
 			{
 				_inProgress = true;
 				_replacedItems[i] = null;
-				if (flag)
+				if (anyReplaced)
 				{
 					ReplaceQuestItem(i, questControlItem);
 				}
@@ -618,7 +616,7 @@ public class QuestControl : KGUI, IBackCatcher
 					{
 						_inProgress = false;
 					});
-					flag = true;
+					anyReplaced = true;
 				}
 			}
 		}
@@ -638,8 +636,7 @@ public class QuestControl : KGUI, IBackCatcher
 			_bar.OpenChest(_allQuestsCompletedReward, delegate
 			{
 				_inProgress = false;
-				Player instance = Player.Instance;
-				instance.StarCoins += _allQuestsCompletedReward;
+				Player.Instance.StarCoins += _allQuestsCompletedReward;
 				Analytics.CustomEvent("gems_daily", new Dictionary<string, object>
 				{
 					{

@@ -41,10 +41,10 @@ public class QuestControlBar : KGUI
 		_chestShadow.transform.parent = transform;
 		_chestShadow.transform.localPosition = _chest.transform.localPosition.Translate(22f, -18f, 0.1f);
 		_chestShadow.Load("Atlases/Gameplay/Gameplay", "QuestChestShadow");
-		int num = _stars.Length;
-		Vector3 localPosition = new Vector3((0f - _size.x) * 0.5f + 60f, 0f, -0.1f);
-		float num2 = (_size.x * 0.5f - 180f - localPosition.x) / (float)(num - 1);
-		for (int i = 0; i < num; i++)
+		int count = _stars.Length;
+		Vector3 localPosition = new Vector3(-_size.x * 0.5f + 60f, 0f, -0.1f);
+		float step = (_size.x * 0.5f - 180f - localPosition.x) / (count - 1);
+		for (int i = 0; i < count; i++)
 		{
 			Star star = new Star();
 			star.Visible = true;
@@ -60,7 +60,7 @@ public class QuestControlBar : KGUI
 			star.Body.transform.parent = transform;
 			star.Body.transform.localPosition = localPosition.Translate(0f, 0f, -0.2f);
 			star.Body.Load("Atlases/Gameplay/Gameplay", "QuestStar");
-			localPosition.x += num2;
+			localPosition.x += step;
 			_stars[i] = star;
 		}
 		_timer = new GameObject("timer").AddComponent<KText>();
@@ -121,13 +121,13 @@ public class QuestControlBar : KGUI
 		splash.transform.position = DScreen.Center.Translate(0f, 0f, transform.position.z - 5f);
 		splash.Load(reward);
 		SoundManager.Instance.PlaySfx("Audio/SFX/mission_accomplished");
-		Vector3 vector = new Vector3(0f, 0f, 3f);
-		Vector3 vector2 = new Vector3(0f, 0f, 5f);
+		Vector3 smallTilt = new Vector3(0f, 0f, 3f);
+		Vector3 bigTilt = new Vector3(0f, 0f, 5f);
 		_chest.transform.Translate(0f, 0f, -5f);
-		_chest.RunAction(new ActionSequence(new ActionEaseExponentialOut(new ActionScaleTo(1.5f, 0.2f, Axes.All)), new ActionEaseBounceOut(new ActionScaleTo(1f, 0.3f, Axes.All)), new ActionDelay(0.2f), new ActionRotateTo(vector, 0.01f), new ActionDelay(0.1f), new ActionRotateTo(0f - vector, 0.01f), new ActionDelay(0.05f), new ActionRotateTo(vector, 0.01f), new ActionDelay(0.05f), new ActionRotateTo(0f - vector, 0.01f), new ActionDelay(0.05f), new ActionRotateTo(vector, 0.01f), new ActionDelay(0.05f), new ActionRotateTo(0f - vector, 0.01f), new ActionDelay(0.05f), new ActionRotateTo(vector2, 0.01f), new ActionDelay(0.05f), new ActionRotateTo(0f - vector2, 0.01f), new ActionDelay(0.05f), new ActionRotateTo(vector2, 0.01f), new ActionDelay(0.05f), new ActionRotateTo(0f - vector2, 0.01f), new ActionDelay(0.05f), new ActionCallFunc(delegate
+		_chest.RunAction(new ActionSequence(new ActionEaseExponentialOut(new ActionScaleTo(1.5f, 0.2f, Axes.All)), new ActionEaseBounceOut(new ActionScaleTo(1f, 0.3f, Axes.All)), new ActionDelay(0.2f), new ActionRotateTo(smallTilt, 0.01f), new ActionDelay(0.1f), new ActionRotateTo(0f - smallTilt, 0.01f), new ActionDelay(0.05f), new ActionRotateTo(smallTilt, 0.01f), new ActionDelay(0.05f), new ActionRotateTo(0f - smallTilt, 0.01f), new ActionDelay(0.05f), new ActionRotateTo(smallTilt, 0.01f), new ActionDelay(0.05f), new ActionRotateTo(0f - smallTilt, 0.01f), new ActionDelay(0.05f), new ActionRotateTo(bigTilt, 0.01f), new ActionDelay(0.05f), new ActionRotateTo(0f - bigTilt, 0.01f), new ActionDelay(0.05f), new ActionRotateTo(bigTilt, 0.01f), new ActionDelay(0.05f), new ActionRotateTo(0f - bigTilt, 0.01f), new ActionDelay(0.05f), new ActionCallFunc(delegate
 		{
 			ShowSplash(splash, callback);
-		}), new ActionUnion(new ActionScaleTo(6f, 0.5f, Axes.All), new ActionOpacityTo(0f, 0.5f), new ActionRotateTo(vector2 * 2f, 0.5f))));
+		}), new ActionUnion(new ActionScaleTo(6f, 0.5f, Axes.All), new ActionOpacityTo(0f, 0.5f), new ActionRotateTo(bigTilt * 2f, 0.5f))));
 		_chest.RunAction(new ActionSequence(new ActionDelay(0.6f), new ActionScaleTo(1.2f, 0.7f, Axes.All)));
 		_chestShadow.RunAction(new ActionSequence(new ActionDelay(0.6f), new ActionOpacityTo(0f, 1f)));
 		SetTimerPosition(true);
@@ -135,16 +135,16 @@ public class QuestControlBar : KGUI
 
 	private void ShowSplash(QuestControlSplash splash, System.Action callback)
 	{
-		Vector3 vector = DScreen.Size;
+		Vector3 target = DScreen.Size;
 		if (Gameplay.Instance != null)
 		{
-			vector = Gameplay.Instance.CoinsPosition;
+			target = Gameplay.Instance.CoinsPosition;
 		}
 		else
 		{
-			vector.x *= 0.5f;
+			target.x *= 0.5f;
 		}
-		splash.Show(_chest.transform.position, vector, callback);
+		splash.Show(_chest.transform.position, target, callback);
 	}
 
 	private void SetStarVisible(int idx, bool visible, bool animate = true)
@@ -157,8 +157,8 @@ public class QuestControlBar : KGUI
 			star.Shadow.StopAllActions();
 			if (animate)
 			{
-				star.Body.RunAction(new ActionEaseElasticOut(new ActionUnion(new ActionOpacityTo(visible ? 1f : 0f, 0.5f), new ActionScaleTo(visible ? 1f : 2f, 0.5f, Axes.All)), (float)Mathf.PI / 4f));
-				star.Shadow.RunAction(new ActionEaseElasticOut(new ActionOpacityTo(visible ? 1f : 0f, 0.5f), (float)Mathf.PI / 4f));
+				star.Body.RunAction(new ActionEaseElasticOut(new ActionUnion(new ActionOpacityTo(visible ? 1f : 0f, 0.5f), new ActionScaleTo(visible ? 1f : 2f, 0.5f, Axes.All)), Mathf.PI / 4f));
+				star.Shadow.RunAction(new ActionEaseElasticOut(new ActionOpacityTo(visible ? 1f : 0f, 0.5f), Mathf.PI / 4f));
 			}
 			else
 			{

@@ -140,7 +140,7 @@ public class CarrouselMenu : KGUI
 
 	private Coroutine
 		_momentum,
-		_snaping;
+		_snapping;
 	
 	void OnValidate()
 	{
@@ -186,9 +186,9 @@ public class CarrouselMenu : KGUI
                 if(_momentum != null)
                     StopCoroutine(_momentum);
 
-                if(_snaping != null)
-                    StopCoroutine(_snaping);
-                _snaping = null;
+                if(_snapping != null)
+                    StopCoroutine(_snapping);
+                _snapping = null;
                 break;
             case Gesture.GestureState.Changed:
                 Scroll(CorrectDelta(delta));
@@ -196,8 +196,8 @@ public class CarrouselMenu : KGUI
             case Gesture.GestureState.Ended:
                 if(_momentum != null)
                     StopCoroutine(_momentum);
-                if(_snaping != null)
-                    StopCoroutine(_snaping);
+                if(_snapping != null)
+                    StopCoroutine(_snapping);
 
                 _momentum = StartCoroutine(Momentum(CorrectDelta(delta) / Time.deltaTime));
                 break;
@@ -207,18 +207,18 @@ public class CarrouselMenu : KGUI
         var rTap = RightCollider.gameObject.AddComponent<TapGesture>();
         rTap.StateChanged += (sender, args) =>
         {
-            if(UserInteractive && TapEnabled && rTap.State == Gesture.GestureState.Ended && _snaping == null && _childs.Count > 0)
+            if(UserInteractive && TapEnabled && rTap.State == Gesture.GestureState.Ended && _snapping == null && _childs.Count > 0)
             {
-                _snaping = StartCoroutine(Snap(_selectedIndex == _childs.Count - 1 ? 0 : _selectedIndex + 1, TapSwitchSpeed));
+                _snapping = StartCoroutine(Snap(_selectedIndex == _childs.Count - 1 ? 0 : _selectedIndex + 1, TapSwitchSpeed));
             }
         };
 
         var lTap = LeftCollider.gameObject.AddComponent<TapGesture>();
         lTap.StateChanged += (sender, args) =>
         {
-            if(UserInteractive && TapEnabled && lTap.State == Gesture.GestureState.Ended && _snaping == null && _childs.Count > 0)
+            if(UserInteractive && TapEnabled && lTap.State == Gesture.GestureState.Ended && _snapping == null && _childs.Count > 0)
             {
-                _snaping = StartCoroutine(Snap(_selectedIndex == 0 ? _childs.Count - 1 : _selectedIndex - 1, TapSwitchSpeed));
+                _snapping = StartCoroutine(Snap(_selectedIndex == 0 ? _childs.Count - 1 : _selectedIndex - 1, TapSwitchSpeed));
             }
         };
     }
@@ -318,12 +318,12 @@ public class CarrouselMenu : KGUI
 		}
 		else
 		{
-			var halfHeigth = _colliderSize.y * 0.5f;
-			RightCollider.offset = new Vector2(0, halfHeigth * 0.5f);
-			RightCollider.size = new Vector2(_colliderSize.x, halfHeigth);
+			var halfHeight = _colliderSize.y * 0.5f;
+			RightCollider.offset = new Vector2(0, halfHeight * 0.5f);
+			RightCollider.size = new Vector2(_colliderSize.x, halfHeight);
 			
-			LeftCollider.offset = new Vector2(0, halfHeigth * -0.5f);
-			LeftCollider.size = new Vector2(_colliderSize.x, halfHeigth);
+			LeftCollider.offset = new Vector2(0, halfHeight * -0.5f);
+			LeftCollider.size = new Vector2(_colliderSize.x, halfHeight);
 		}
 	}
 
@@ -470,7 +470,7 @@ public class CarrouselMenu : KGUI
     private IEnumerator Momentum(float impulse)
     {
         if(impulse == 0)
-            _snaping = StartCoroutine(Snap(_selectedIndex, SnapPerSecond));
+            _snapping = StartCoroutine(Snap(_selectedIndex, SnapPerSecond));
 
         if(impulse > 0)
         {
@@ -485,7 +485,7 @@ public class CarrouselMenu : KGUI
                 
                 if(delta < DeadZone)
                 {
-                    _snaping = StartCoroutine(Snap(_selectedIndex, SnapPerSecond));
+                    _snapping = StartCoroutine(Snap(_selectedIndex, SnapPerSecond));
                     impulse = 0;
                 }
             }
@@ -503,7 +503,7 @@ public class CarrouselMenu : KGUI
                 
                 if(delta > -DeadZone)
                 {
-                    _snaping = StartCoroutine(Snap(_selectedIndex, SnapPerSecond));
+                    _snapping = StartCoroutine(Snap(_selectedIndex, SnapPerSecond));
                     impulse = 0;
                 }
             }
@@ -530,9 +530,9 @@ public class CarrouselMenu : KGUI
 	{
 		if(_momentum != null)
 			StopCoroutine(_momentum);
-		if(_snaping != null)
-			StopCoroutine(_snaping);
-		_snaping = StartCoroutine(Snap(i, Mathf.Abs(_positions[i]) / time, callback));
+		if(_snapping != null)
+			StopCoroutine(_snapping);
+		_snapping = StartCoroutine(Snap(i, Mathf.Abs(_positions[i]) / time, callback));
 	}
 
 	public void JumpTo(int i)
@@ -577,7 +577,7 @@ public class CarrouselMenu : KGUI
             }
         }
         
-        _snaping = null;
+        _snapping = null;
         
         if(callback != null)
             callback();
