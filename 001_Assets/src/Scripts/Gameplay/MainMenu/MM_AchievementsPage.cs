@@ -88,9 +88,8 @@ public class MMAchievementsPage: MMPage
 		carrousel.AddChilds(views.ToArray());
 		carrousel.Load();
 
-		var left = carrousel.LeftCollider;
-		left.size = carrousel.RightCollider.size = new Vector2(DScreen.Size.x, carrousel.RightCollider.size.y - 50f);
-		left.offset = left.offset + new Vector2(0, 25f);
+		carrousel.LeftCollider.size = carrousel.RightCollider.size = new Vector2(DScreen.Size.x, carrousel.RightCollider.size.y - 50f);
+		carrousel.LeftCollider.offset = carrousel.LeftCollider.offset + new Vector2(0, 25f);
 		carrousel.RightCollider.offset = carrousel.RightCollider.offset - new Vector2(0, 25f);
 	}
 }

@@ -183,8 +183,8 @@ public class MMGeneralPage: MMPage
 			yield break;
 		}
 
-		bool questButtonVisisble = QuestControl.Instance.ButtonVisible;
-		if (questButtonVisisble)
+		bool questButtonVisible = QuestControl.Instance.ButtonVisible;
+		if (questButtonVisible)
 		{
 			QuestControl.Instance.HideButton(true);
 		}
@@ -225,7 +225,7 @@ public class MMGeneralPage: MMPage
 					new ActionEaseExponentialIn(new ActionScaleTo(0f, 0.5f, Axes.All)),
 					new ActionDestroy(sprite.gameObject)));
 
-				if (questButtonVisisble)
+				if (questButtonVisible)
 				{
 					QuestControl.Instance.ShowButton(true);
 				}

@@ -148,7 +148,7 @@ public class PurchaseDialog : BaseAnimationDialog
                 }
 
                 PurchaseItem i = (new GameObject("Item")).AddComponent<PurchaseItem>();
-                i.Load("MoneyIcon", 1000000 * (multiplyMoney ? multiplier : 1), Color.white);
+                i.Load("MoneyIcon", GameConst.MONEY_FOR_STARS * (multiplyMoney ? multiplier : 1), Color.white);
                 _panel.AddChild(i);
                 _targets.Add(i, false);
                     break;
@@ -158,7 +158,7 @@ public class PurchaseDialog : BaseAnimationDialog
                 _text.Text = LangLibrary.GetText("Consul.BuyText");
                 _buyButton.Load(string.Empty, DialogButton.Resource.Stars, 100 * multiplier);
                 i = (new GameObject("Item")).AddComponent<PurchaseItem>();
-                i.Load("ConsulIcon", 10 * multiplier, Color.white);
+                i.Load("ConsulIcon", GameConst.CONSULS_IN_PACK * multiplier, Color.white);
                 _panel.AddChild(i);
                 _targets.Add(i, false);
                     break;
@@ -178,7 +178,7 @@ public class PurchaseDialog : BaseAnimationDialog
                 _hint.FontSize = 30;
                 _hint.FontPath = "Fonts/PT_Sans-Regular";
                 _hint.Color = Palette.GreenLight;
-                _hint.Text = LangLibrary.GetText("Oil.DialogTip") + '\n' + string.Format(LangLibrary.GetText("Oil.Income"), Help.FormatMoney(50000));
+                _hint.Text = LangLibrary.GetText("Oil.DialogTip") + '\n' + string.Format(LangLibrary.GetText("Oil.Income"), Help.FormatMoney(GameConst.BASE_DERRICKS_BONUS));
                 _hint.Load();
                 _targets.Add(_hint, false);
                 _panel.AddChild(_hint);

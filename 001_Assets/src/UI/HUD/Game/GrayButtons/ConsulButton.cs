@@ -100,7 +100,7 @@ public class ConsulButton : KSpriteButton
                         if(res != DialogResult.Yes)
                             return;
 
-                        Player.Instance.Consul+=10;
+                        Player.Instance.Consul+=GameConst.CONSULS_IN_PACK;
                         InvokePress();
                     }));
             }
