@@ -216,7 +216,7 @@ public class SubscriptionDialog : BaseAnimationDialog
         }
 
         _terms = new GameObject("Text").AddComponent<KText>();
-        _terms.Text = InAppProducts.CannotConectToStoreMessage;
+        _terms.Text = InAppProducts.TermsAndPolicyMessage;
         _terms.FontPath = "Fonts/PT_Sans-Regular";
         _terms.FontSize = _termsTextSize;
         _terms.Color = Help.SetOpacity(Color.white, 0.5f);

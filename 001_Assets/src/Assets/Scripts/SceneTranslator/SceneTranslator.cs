@@ -7,12 +7,12 @@ public class SceneTranslator
     public GameObject OldScene;
     public GameObject NewScene;
 
-    public bool OperationCompete;
+    public bool OperationComplete;
 
     public virtual void AnimateTranslation()
     {
         Object.Destroy(OldScene);
         SceneLoading = null;
-        OperationCompete = true;
+        OperationComplete = true;
     }
 }

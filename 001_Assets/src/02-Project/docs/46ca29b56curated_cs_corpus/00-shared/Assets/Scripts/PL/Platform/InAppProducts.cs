@@ -135,7 +135,7 @@ public static class InAppProducts
         return AnalyticsHelper.CreatePayload();
     }
 
-    public static string CannotConectToStoreMessage
+    public static string TermsAndPolicyMessage
     {
         get { return string.Format(LangLibrary.GetText("Vip.TermsAndPolicy"), "Google Play Store"); }
     }
