@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Alpha;
-using UnityPlatform;
 using Hive.GameCenter;
 using Action = System.Action;
 
