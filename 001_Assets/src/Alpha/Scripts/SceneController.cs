@@ -189,9 +189,9 @@ namespace Alpha
 			}
 		}
 
-		public void ForEachRootGameObject(ICollection<GameObject> exlusions, ForEachRootGameObjectDelegate proc)
+		public void ForEachRootGameObject(ICollection<GameObject> exclusions, ForEachRootGameObjectDelegate proc)
 		{
-			string[] exlusionsByObjectName = { "UnityFacebookSDKPlugin" };
+			string[] exclusionsByObjectName = { "UnityFacebookSDKPlugin" };
 
 			Transform[] ts = FindObjectsOfType<Transform>();
 			foreach (Transform t in ts)
@@ -201,19 +201,19 @@ namespace Alpha
 					// Skip some special objects
 					if (t == transform) continue;
 					if ((t.gameObject.hideFlags & HideFlags.HideInHierarchy) != 0) continue;
-					if (exlusions != null && exlusions.Contains(t.gameObject)) continue;
+					if (exclusions != null && exclusions.Contains(t.gameObject)) continue;
 
 					// Skip some special objects, which are named "UnityFacebookSDKPlugin"
-					if (System.Array.FindIndex(exlusionsByObjectName, delegate(string s) { return s == t.gameObject.name; }) >= 0) continue;
+					if (System.Array.FindIndex(exclusionsByObjectName, delegate(string s) { return s == t.gameObject.name; }) >= 0) continue;
 
 					proc(t.gameObject);
 				}
 			}
 		}
 
-		public void DestroyAllObjects(ICollection<GameObject> exlusions)
+		public void DestroyAllObjects(ICollection<GameObject> exclusions)
 		{
-			ForEachRootGameObject(exlusions, DestroyImmediate);
+			ForEachRootGameObject(exclusions, DestroyImmediate);
 		}
 
 		public void BroadcastMessageInScene(string methodName)

@@ -76,7 +76,7 @@ public class SubscriptionDialog : BaseAnimationDialog
         _back.SortingOrder = 1;
         _back.Color = Palette.VipBack;
         _back.Load("Atlases/Gameplay/Gameplay", "DialogBack");
-        (_back as KSlicedSprite).SetBorder(0.5f, 0.5f, 0.5f, 0.5f);
+        _back.SetBorder(0.5f, 0.5f, 0.5f, 0.5f);
 
         _panel = new GameObject("Panel").AddComponent<StackPanel>();
         _panel.SortingOrder = 1;
