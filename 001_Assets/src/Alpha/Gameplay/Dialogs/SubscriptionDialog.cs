@@ -72,15 +72,15 @@ public class SubscriptionDialog : BaseAnimationDialog
         _back = new GameObject("Back").AddComponent<KSlicedSprite>();
         _back.transform.parent = transform;
         _back.transform.localPosition = new Vector3(0.0f, 0.0f, 0.0f);
-        _back.gameObject.layer = 8;
-        _back.SortingOrder = 1;
+        _back.gameObject.layer = LAYER;
+        _back.SortingOrder = ORDER;
         _back.Color = Palette.VipBack;
         _back.Load("Atlases/Gameplay/Gameplay", "DialogBack");
         _back.SetBorder(0.5f, 0.5f, 0.5f, 0.5f);
 
         _panel = new GameObject("Panel").AddComponent<StackPanel>();
-        _panel.SortingOrder = 1;
-        _panel.Layer = 8;
+        _panel.SortingOrder = ORDER;
+        _panel.Layer = LAYER;
         _panel.Offset = _shortMode ? 25 : 30;
         _panel.transform.parent = transform;
         _panel.transform.localPosition = new Vector3(0.0f, 24.5f, -1f);
@@ -179,8 +179,8 @@ public class SubscriptionDialog : BaseAnimationDialog
         KSlicedSprite descrBack = new GameObject("DescriptionBack").AddComponent<KSlicedSprite>();
         descrBack.transform.parent = _description.transform;
         descrBack.transform.localPosition = new Vector3(0.0f, 0.0f, 0.1f);
-        descrBack.gameObject.layer = 8;
-        descrBack.SortingOrder = 1;
+        descrBack.gameObject.layer = LAYER;
+        descrBack.SortingOrder = ORDER;
         descrBack.Color = Palette.VipHighlight;
         descrBack.Load("Atlases/Gameplay/Gameplay", "Rect");
         descrBack.SetBorder(0.5f, 0.5f, 0.5f, 0.5f);
@@ -229,8 +229,8 @@ public class SubscriptionDialog : BaseAnimationDialog
         _subsLink.Offset = 10;
         _subsLink.Horizontal = true;
         _subsLink.transform.parent = _terms.transform;
-        _subsLink.SortingOrder = 1;
-        _subsLink.gameObject.layer = 8;
+        _subsLink.SortingOrder = ORDER;
+        _subsLink.gameObject.layer = LAYER;
 
         KText subsDescr = new GameObject("DescrLink").AddComponent<KText>();
         subsDescr.FontPath = "Fonts/PT_Sans-Regular";
@@ -264,8 +264,8 @@ public class SubscriptionDialog : BaseAnimationDialog
         _policyLinks.Offset = 10;
         _policyLinks.Horizontal = true;
         _policyLinks.transform.parent = _terms.transform;
-        _policyLinks.SortingOrder = 1;
-        _policyLinks.gameObject.layer = 8;
+        _policyLinks.SortingOrder = ORDER;
+        _policyLinks.gameObject.layer = LAYER;
 
         subsDescr = new GameObject("PolicyLink").AddComponent<KText>();
         subsDescr.FontPath = "Fonts/PT_Sans-Regular";
@@ -351,8 +351,8 @@ public class SubscriptionDialog : BaseAnimationDialog
             _trialBlinkEffect.transform.localPosition = _weeklyButton.transform.localPosition;
             _trialBlinkEffect.Mask.transform.localScale = new Vector3(3.44f, 1.625f, 1f);
             _trialBlinkEffect.Start();
-            _trialBlinkEffect.Layer = 8;
-            _trialBlinkEffect.Order = 1;
+            _trialBlinkEffect.Layer = LAYER;
+            _trialBlinkEffect.Order = ORDER;
             _trialBlinkEffect.RepeatTime = 3f;
 
             _weeklyButton.transform.parent = _trialBlinkEffect.transform;
@@ -366,8 +366,8 @@ public class SubscriptionDialog : BaseAnimationDialog
         {
             _closeButton.transform.Translate(-25f, -50f, 0f);
         }
-        _closeButton.SortingOrder = 1;
-        _closeButton.Layer = 8;
+        _closeButton.SortingOrder = ORDER;
+        _closeButton.Layer = LAYER;
         _closeButton.NormalColor = Palette.VipHighlight;
         _closeButton.CollectionPath = "Atlases/Gameplay/Gameplay";
         _closeButton.NormalSpritePath = "CloseButton";
@@ -456,8 +456,8 @@ public class SubscriptionDialog : BaseAnimationDialog
             trialText.Color = Color.white;
             trialText.Text = LangLibrary.GetText("Vip.Trial");
             trialText.Load();
-            trialText.SortingOrder = 1;
-            trialText.gameObject.layer = 8;
+            trialText.SortingOrder = ORDER;
+            trialText.gameObject.layer = LAYER;
             trialText.transform.parent = buyButton.transform;
             trialText.transform.localPosition = new Vector3(0, buyButton.Label.Size.y * 0.5f + 7f, -2);
 
@@ -645,9 +645,9 @@ public class SubscriptionDialog : BaseAnimationDialog
             {
                 Alpha.SceneController.Instance.TouchEnabled = false;
                 Confetti confetti = GameplayHelper.ExplodeConfetti(1.6f);
-                confetti.gameObject.layer = 8;
+                confetti.gameObject.layer = LAYER;
                 ShurikenMesh flash = GameplayHelper.ScreenFlash(Palette.VipYellow);
-                flash.gameObject.layer = 8;
+                flash.gameObject.layer = LAYER;
 
                 Vector3 dest = (Gameplay.Instance == null) ? new Vector3(DScreen.Center.x, DScreen.ZeroPoint.y - 50f, -10f) : Gameplay.Instance.ConsulButton.transform.position;
                 MoneyPuff.Show(MoneyPuff.Types.Advices, GameConst.CONSUL_VIP_BONUS, _consul.transform.position.Translate(0f, 0f, -5f), dest, 0f, null, 8, 1);

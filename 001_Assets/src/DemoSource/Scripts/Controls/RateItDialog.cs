@@ -30,14 +30,14 @@ public class RateItDialog : BaseAnimationDialog {
         _back = new GameObject("Back").AddComponent<KSlicedSprite>();
         _back.transform.parent = transform;
         _back.transform.localPosition = new Vector3(0f, 0f);
-        _back.gameObject.layer = 8;
-        _back.SortingOrder = 1;
+        _back.gameObject.layer = LAYER;
+        _back.SortingOrder = ORDER;
         _back.Color = Palette.DialogBack;
         _back.Load("Atlases/Gameplay/Gameplay", "Rect");
 
         _panel = new GameObject("Panel").AddComponent<StackPanel>();
-        _panel.SortingOrder = 1;
-        _panel.Layer = 8;
+        _panel.SortingOrder = ORDER;
+        _panel.Layer = LAYER;
         _panel.Offset = 30;
         _panel.transform.parent = transform;
         _panel.transform.localPosition = new Vector3(0f, 0f, -1f);
@@ -89,8 +89,8 @@ public class RateItDialog : BaseAnimationDialog {
         _closeButton = new GameObject("CloseButton").AddComponent<KSpriteButton>();
         _closeButton.transform.parent = transform;
         _closeButton.transform.localPosition = new Vector3(_back.Size.x * 0.5f - 50f, _back.Size.y * 0.5f - 50f, -2f);
-        _closeButton.SortingOrder = 1;
-        _closeButton.Layer = 8;
+        _closeButton.SortingOrder = ORDER;
+        _closeButton.Layer = LAYER;
         _closeButton.NormalColor = Palette.GrayDark;
         _closeButton.CollectionPath = "Atlases/Gameplay/Gameplay";
         _closeButton.NormalSpritePath = "CloseButton";

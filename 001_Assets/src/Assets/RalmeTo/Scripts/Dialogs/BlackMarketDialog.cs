@@ -41,7 +41,7 @@ public class BlackMarketDialog : Dialog
         
         // Панель, в которой отображаются предложения.
         _panel = new GameObject("Panel").AddComponent<StackPanel>();
-        _panel.Layer = 8;
+        _panel.Layer = LAYER;
         _panel.transform.parent = this.transform;
         _panel.transform.localPosition = Alpha.Player.Instance.NoAds ? Vector3.zero : 
                 new Vector3(0, 50, 0);
@@ -51,7 +51,7 @@ public class BlackMarketDialog : Dialog
         // заголовок и кнопка закрытия диалогового окна.
         KSlicedSprite header = new GameObject("Header").AddComponent<KSlicedSprite>();
         header.transform.parent = this.transform;
-        header.Layer = 8;
+        header.Layer = LAYER;
         header.Load("Atlases/Gameplay/Gameplay", "Rect");
         header.SetBorder(0.5f, 0.5f, 0.5f, 0.5f);
         header.Color = Palette.DialogBack;
@@ -62,7 +62,7 @@ public class BlackMarketDialog : Dialog
         KText headerLabel = new GameObject("Caption").AddComponent<KText>();
         headerLabel.transform.parent = header.transform;
         headerLabel.transform.localPosition = new Vector3(0, 6, -4);
-        headerLabel.Layer = 8;
+        headerLabel.Layer = LAYER;
         headerLabel.FontPath = "Fonts/PT_Sans-Regular";
         headerLabel.FontSize = 38;
         headerLabel.Text = LangLibrary.GetText("Market.Title");
@@ -70,7 +70,7 @@ public class BlackMarketDialog : Dialog
 
         _closeButton = new GameObject("CloseButton").AddComponent<KSpriteButton>();
         _closeButton.transform.parent = header.transform;
-        _closeButton.gameObject.layer = 8;
+        _closeButton.gameObject.layer = LAYER;
         _closeButton.CollectionPath = "Atlases/Gameplay/Gameplay";
         _closeButton.NormalSpritePath = "CloseButton";
         _closeButton.NormalColor = Palette.GrayDark;
