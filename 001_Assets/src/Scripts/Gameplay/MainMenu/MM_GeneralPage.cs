@@ -210,7 +210,7 @@ public class MMGeneralPage: MMPage
 
 		btn.transform.localScale = new Vector3(0f, 0f);
 		btn.transform.localPosition = v.Translate(0f, 0f, -0.1f);
-		btn.RunAction(new ActionEaseElasticOut(new ActionScaleTo(1f, 0.5f, Axes.All), 0.7853982f));
+		btn.RunAction(new ActionEaseElasticOut(new ActionScaleTo(1f, 0.5f, Axes.All), Mathf.PI / 4f));
 		btn.OnPressed += (sender, args) =>
 			{
 				Player.Instance.EnabledMyMajestyPromo = false;

@@ -165,7 +165,7 @@ public class MMOptionsPage: MMPage
 			_selectorSprite.RunAction(new ActionEaseElasticOut(new ActionUnion(
 				new ActionPositionTo(0f, 0f, 0.1f, 0.3f),
 				new ActionScaleTo(1f, 0.3f, Axes.All)
-				), 0.7853982f));
+				), Mathf.PI / 4f));
 
 			Player.Instance.Language = language;
 			LanguageManager.Instance.ChangeLanguage(language);

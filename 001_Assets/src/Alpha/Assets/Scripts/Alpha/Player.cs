@@ -218,14 +218,14 @@ namespace Alpha
 			{
 				if (!this._hapticEnabled.HasValue)
 				{
-					this._hapticEnabled = new bool?(this.DataRoot.GetBoolean("Player.HapticEnabled", true));
+					this._hapticEnabled = this.DataRoot.GetBoolean("Player.HapticEnabled", true);
 				}
 				return this._hapticEnabled.Value;
 			}
 			set
 			{
 				this.dirty = true;
-				this._hapticEnabled = new bool?(value);
+				this._hapticEnabled = value;
 				this.DataRoot.SetBoolean("Player.HapticEnabled", value, true);
 			}
 		}
